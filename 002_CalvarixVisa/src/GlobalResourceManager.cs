@@ -612,6 +612,6 @@ namespace Calvarix.Visa
         /// One static instance is shared by all calls; nothing shown here synchronizes access to
         /// it.
         /// </summary>
-        private static ConflictManager _conflictManager = new ConflictManager();
+        private static ConflictManager.ConflictManager _conflictManager = new ConflictManager.ConflictManager();
     }
 }

@@ -334,6 +334,47 @@ namespace Calvarix.Visa.FormattedIO
 			writer.Write(data.ToString(), false);
 		}
 		/// <summary>
+		/// Prints every list element through PrintNumeric with the same width and precision, and
+		/// joins the results with commas. Elements of a pointer or pinned array are read through
+		/// ArrayPointer, those of an object array through GetElement.
+		/// </summary>
+		private static void PrintNumericList(IBufferedWriter writer, PrintfNumericListToken token, IList args, ref int argIndex)
+		{
+			long width = token.Width;
+			if (token.WidthIsVariable)
+				width = GetArg<int>(args, ref argIndex);
+
+			long precision = token.Precision;
+			if (token.PrecisionIsVariable)
+				precision = GetArg<int>(args, ref argIndex);
+
+			using ArrayArg input = GetArrayArg(args, ref argIndex, token);
+
+			lock (writer.SyncRoot)
+			{
+				int elementSize = input.ArrayPointer == IntPtr.Zero ? 0 : ByteUtility.SizeOfNumeric(input.ElementType);
+				for (int i = 0; i < input.Length; ++i)
+				{
+					object element = input.ArrayPointer == IntPtr.Zero ? input.GetElement<object>(i) :
+						Marshal.PtrToStructure(input.ArrayPointer + i * elementSize, input.ElementType);
+
+					// Each element gets its own argument list, so variable width and precision
+					// come from the values already taken above.
+					List<object> elementArgs = new List<object>();
+					if (token.WidthIsVariable)
+						elementArgs.Add(width);
+					if (token.PrecisionIsVariable)
+						elementArgs.Add(precision);
+					elementArgs.Add(element);
+
+					if (i > 0)
+						writer.Write(',', false);
+					int elementIndex = 0;
+					PrintNumeric(writer, token, elementArgs, ref elementIndex);
+				}
+			}
+		}
+		/// <summary>
 		/// Resolves the specifier once into a delegate that captures alignment, padding, width and
 		/// precision. An IEEE 488.2 numeric form takes priority over the token's TypeCode.
 		/// </summary>
@@ -499,11 +540,11 @@ namespace Calvarix.Visa.FormattedIO
 			// always pads on the right with spaces, even when zero padding was requested.
 			if (width != -2 && width > (data.Length - loc))
 			{
-				if (alignment == PrintfAlignment.LeftJustify)
+				if (alignment == PrintfAlignment.LeftJustified)
 					StringBuilderUtility.Append(data, ' ', (width - (data.Length - loc)));
 				else
 				{
-					if (padding == PrintfPadding.Zero)
+					if (padding == PrintfPadding.Zeroes)
 					{
 						if (prefix488.Length > 0)
 							StringBuilderUtility.Insert(data, loc + 2,
@@ -555,11 +596,11 @@ namespace Calvarix.Visa.FormattedIO
 
 			if (width != -2 && width > (data.Length - loc))
 			{
-				if (alignment == PrintfAlignment.LeftJustify)
+				if (alignment == PrintfAlignment.LeftJustified)
 					StringBuilderUtility.Append(data, ' ', (width - (data.Length - loc)));
 				else
 				{
-					if (padding == PrintfPadding.Zero)
+					if (padding == PrintfPadding.Zeroes)
 					{
 						// Zero padding goes after a leading sign: -1.5 with f1 and width 6 is
 						// "-1.5", gets two zeros at loc + 1, and becomes "-001.5".
@@ -701,7 +742,7 @@ namespace Calvarix.Visa.FormattedIO
 
 			if (width != -2 && width > (data.Length - loc))
 			{
-				if (alignment == PrintfAlignment.LeftJustify)
+				if (alignment == PrintfAlignment.LeftJustified)
 					StringBuilderUtility.Append(data, ' ', (width - (data.Length - loc)));
 				else
 					StringBuilderUtility.Insert(data, loc, " ", (width - (data.Length - loc)));
@@ -723,7 +764,7 @@ namespace Calvarix.Visa.FormattedIO
 			lock (writer.SyncRoot)
 			{
 				// In TMC Block binary data (also known as TMC arbitrary block format), the data block would be preceded with a descriptor
-				if (token.BlockType == PrintfBinaryBlockType.Standard)
+				if (token.BlockType == PrintfBinaryBlockType.Definite)
 				{
 					// The byte count is the element count times the size of the token's data type.
 					// Six shorts give 12 bytes, so the header is "#", "2" and "12", that is

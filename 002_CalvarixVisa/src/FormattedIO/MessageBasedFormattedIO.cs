@@ -126,7 +126,7 @@ namespace Calvarix.Visa.FormattedIO
 
             // Both header encodings share this path and differ only in the final letter: 'b' for
             // SignedInteger and 'B' for IndefiniteLengthBlockData.
-            if (BinaryEncoding == BinaryEncoding.SignedInteger || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
+            if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
             {
                 // 64-bit integers are refused for header encodings, even though the size table
                 // maps them to "ll". Because of this throw, the Int64 and UInt64 block readers
@@ -139,7 +139,7 @@ namespace Calvarix.Visa.FormattedIO
                 // Examples: Single with the printf prefix under SignedInteger gives "%*zb". Byte
                 // has an empty modifier, so it gives "%*b". UInt16 with the scanf prefix under
                 // IndefiniteLengthBlockData gives "%hB".
-                return formatPrefix + sizeModifier + (BinaryEncoding == BinaryEncoding.SignedInteger ? 'b' : 'B');
+                return formatPrefix + sizeModifier + (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData ? 'b' : 'B');
             }
             else if (BinaryEncoding == BinaryEncoding.RawBigEndian || BinaryEncoding == BinaryEncoding.RawLittleEndian)
             {
@@ -307,7 +307,7 @@ namespace Calvarix.Visa.FormattedIO
                 // SeekToBinaryBlock returns at once for those encodings as well.
                 if (seekToBlock)
                 {
-                    if (BinaryEncoding == BinaryEncoding.SignedInteger || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
+                    if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
                     {
                         SeekToBinaryBlock();
                     }
@@ -330,6 +330,34 @@ namespace Calvarix.Visa.FormattedIO
                 return output;
             }
         }
+
+        /// <summary>
+        /// Core of the binary block reads into a caller's array: the "%#" format takes count from
+        /// the inputs as the capacity of the block, and scanfArray reads into the pinned element
+        /// at index.
+        /// </summary>
+        private unsafe Int64 ReadBinaryBlockInto<TElement>(TElement[] data, Int64 index, Int64 count, bool seekToBlock, ScanfArrayFunc<TElement> scanfArray)
+            where TElement : unmanaged
+        {
+            ValidateArrayParametersForRead(data, index, count);
+            string format = GetBinaryScanfFormatStringFromCurrentBinaryEncoding(typeof(TElement), true);
+
+            fixed (TElement* pData = data)
+            {
+                lock (ReaderWriter.SyncRoot)
+                {
+                    ReaderWriter.DiscardCachedException();
+                    if (seekToBlock)
+                    {
+                        SeekToBinaryBlock();
+                    }
+
+                    return scanfArray(format, pData + index);
+                }
+            }
+        }
+
+        private unsafe delegate Int64 ScanfArrayFunc<TElement>(string format, TElement* pArray) where TElement : unmanaged;
 
         /// <summary>
         /// Throws away input up to the next '#' and then puts the '#' back, so that the block
@@ -489,7 +517,7 @@ namespace Calvarix.Visa.FormattedIO
         /// Gets or sets a value that determines whether block transfer data is formatted as big or little endian,
         /// and whether legacy '#' headers are present.
         /// </summary>
-        /// <value>The <see cref="BinaryEncoding"/> by which binary values will be transferred. The default is <see cref="BinaryEncoding.SignedInteger"/>.</value>
+        /// <value>The <see cref="BinaryEncoding"/> by which binary values will be transferred. The default is <see cref="BinaryEncoding.DefiniteLengthBlockData"/>.</value>
         public BinaryEncoding BinaryEncoding { get; set; }
 
         /// <summary>
@@ -1730,7 +1758,7 @@ namespace Calvarix.Visa.FormattedIO
             // Checked even before null, so under a header encoding a null array throws
             // InvalidOperationException rather than ArgumentNullException. Only the raw encodings
             // accept 64-bit blocks.
-            if (BinaryEncoding == BinaryEncoding.SignedInteger || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
+            if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
             {
                 throw new InvalidOperationException(Resources.BinaryBlockOfLongNotSupported);
             }
@@ -1755,7 +1783,7 @@ namespace Calvarix.Visa.FormattedIO
         {
             // Encoding is checked before the range, so a header encoding fails first whatever
             // index and count are.
-            if (BinaryEncoding == BinaryEncoding.SignedInteger || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
+            if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
             {
                 throw new InvalidOperationException(Resources.BinaryBlockOfLongNotSupported);
             }
@@ -1787,7 +1815,7 @@ namespace Calvarix.Visa.FormattedIO
         public void WriteBinary(UInt64[] data)
         {
             // Same encoding guard as the Int64 overload, ahead of the null check.
-            if (BinaryEncoding == BinaryEncoding.SignedInteger || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
+            if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
             {
                 throw new InvalidOperationException(Resources.BinaryBlockOfLongNotSupported);
             }
@@ -1811,7 +1839,7 @@ namespace Calvarix.Visa.FormattedIO
         public unsafe void WriteBinary(UInt64[] data, Int64 index, Int64 count)
         {
             // A header encoding is rejected before the arguments are looked at.
-            if (BinaryEncoding == BinaryEncoding.SignedInteger || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
+            if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
             {
                 throw new InvalidOperationException(Resources.BinaryBlockOfLongNotSupported);
             }
@@ -3377,6 +3405,20 @@ namespace Calvarix.Visa.FormattedIO
         }
 
         /// <summary>
+        /// Reading block of unsigned 8-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfByte(Byte[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
+        }
+
+        /// <summary>
         /// Returns an unsigned 8-bit integer array of the block read from the input buffer. This method
         /// then reads any unread data until it encounters a termination character.
         /// The property <see cref="BinaryEncoding"/> determines the order of transfer and if the block header is expected to be in form '#' and CH
@@ -3483,6 +3525,20 @@ namespace Calvarix.Visa.FormattedIO
         }
 
         /// <summary>
+        /// Reading block of signed 8-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfSByte(SByte[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
+        }
+
+        /// <summary>
         /// Returns a signed 8-bit integer array of the block read from the input buffer. This method
         /// then reads any unread data until it encounters a termination character.
         /// The property <see cref="BinaryEncoding"/> determines the order of transfer and if the block header is expected to be in form '#' and CH
@@ -3585,6 +3641,20 @@ namespace Calvarix.Visa.FormattedIO
         }
 
         /// <summary>
+        /// Reading block of signed 16-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfInt16(Int16[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
+        }
+
+        /// <summary>
         /// Returns a signed 16-bit integer array of the block read from the input buffer. This method
         /// then reads any unread data until it encounters a termination character.
         /// The property <see cref="BinaryEncoding"/> determines the order of transfer and if the block header is expected to be in form '#' and CH
@@ -3683,6 +3753,20 @@ namespace Calvarix.Visa.FormattedIO
         {
             // Delegates with seeking turned off.
             return ReadBinaryBlockOfUInt16(data, index, count, false);
+        }
+
+        /// <summary>
+        /// Reading block of unsigned 16-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfUInt16(UInt16[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
         }
 
         /// <summary>
@@ -3788,6 +3872,20 @@ namespace Calvarix.Visa.FormattedIO
         }
 
         /// <summary>
+        /// Reading block of signed 32-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfInt32(Int32[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
+        }
+
+        /// <summary>
         /// Returns a signed 32-bit integer array of the block read from the input buffer. This method
         /// then reads any unread data until it encounters a termination character.
         /// The property <see cref="BinaryEncoding"/> determines the order of transfer and if the block header is expected to be in form '#' and CH
@@ -3886,6 +3984,20 @@ namespace Calvarix.Visa.FormattedIO
         {
             // Delegates with seeking turned off.
             return ReadBinaryBlockOfUInt32(data, index, count, false);
+        }
+
+        /// <summary>
+        /// Reading block of unsigned 32-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfUInt32(UInt32[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
         }
 
         /// <summary>
@@ -3991,6 +4103,20 @@ namespace Calvarix.Visa.FormattedIO
         }
 
         /// <summary>
+        /// Reading block of signed 64-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfInt64(Int64[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
+        }
+
+        /// <summary>
         /// Returns a signed 64-bit integer array of the block read from the input buffer. This method
         /// then reads any unread data until it encounters a termination character.
         /// The property <see cref="BinaryEncoding"/> determines the order of transfer and if the block header is expected to be in form '#' and CH
@@ -4090,6 +4216,20 @@ namespace Calvarix.Visa.FormattedIO
         {
             // Delegates with seeking turned off.
             return ReadBinaryBlockOfUInt64(data, index, count, false);
+        }
+
+        /// <summary>
+        /// Reading block of unsigned 64-bit integers into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfUInt64(UInt64[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) => FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
         }
 
         /// <summary>
@@ -4195,6 +4335,24 @@ namespace Calvarix.Visa.FormattedIO
         }
 
         /// <summary>
+        /// Reading block of 32-bit floating-point values into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfSingle(Single[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            // Raw formats describe Single as an integer of the same width, as in WriteBinary.
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) =>
+                (BinaryEncoding == BinaryEncoding.RawBigEndian || BinaryEncoding == BinaryEncoding.RawLittleEndian) ?
+                FormattedReader.ScanfArray(ReaderWriter, format, (UInt32*)pData, count) :
+                FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
+        }
+
+        /// <summary>
         /// Returns a 32-bit floating-point value array of the block read from the input buffer. This method
         /// then reads any unread data until it encounters a termination character.
         /// The property <see cref="BinaryEncoding"/> determines the order of transfer and if the block header is expected to be in form '#' and CH
@@ -4293,6 +4451,24 @@ namespace Calvarix.Visa.FormattedIO
         {
             // Delegates with seeking turned off.
             return ReadBinaryBlockOfDouble(data, index, count, false);
+        }
+
+        /// <summary>
+        /// Reading block of 64-bit floating-point values into specified array.
+        /// If <paramref name="seekToBlock"/> is <c>true</c> then extraneous data is removed until finding the size header.
+        /// </summary>
+        /// <param name="data">Array in which to place block of data read from instrument.</param>
+        /// <param name="index">Index at which to start placing data in array.</param>
+        /// <param name="count">Maximum number of elements to read from instrument into array.</param>
+        /// <param name="seekToBlock">Indicates whether the call should discard data until a '#' is read, then return to the block size calculations.</param>
+        /// <returns>The number of elements read.</returns>
+        public unsafe Int64 ReadBinaryBlockOfDouble(Double[] data, Int64 index, Int64 count, bool seekToBlock)
+        {
+            // Raw formats describe Double as an integer of the same width, as in WriteBinary.
+            return ReadBinaryBlockInto(data, index, count, seekToBlock, (format, pData) =>
+                (BinaryEncoding == BinaryEncoding.RawBigEndian || BinaryEncoding == BinaryEncoding.RawLittleEndian) ?
+                FormattedReader.ScanfArray(ReaderWriter, format, (UInt64*)pData, count) :
+                FormattedReader.ScanfArray(ReaderWriter, format, pData, count));
         }
 
         /// <summary>
@@ -4546,7 +4722,7 @@ namespace Calvarix.Visa.FormattedIO
         {
             // If block is of the form #ddddddddDATADATADATARECORDED
             // there may not be a removable end character.
-            if (BinaryEncoding == BinaryEncoding.SignedInteger)
+            if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData)
             {
                 // Under any other encoding the method does nothing.
                 string output;

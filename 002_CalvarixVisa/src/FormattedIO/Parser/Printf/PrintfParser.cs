@@ -173,12 +173,12 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 		{
 			PrintfNumericListToken token = new PrintfNumericListToken( match );
 			// Without a length group, Length keeps the default the token's constructor sets. "*"
-			// maps to UnspecifiableInt.Variable.
+			// maps to FormatStringToken.VariableFieldValue.
 			if( match.Groups[ "length" ].Success )
 			{
 				if( match.Groups[ "length" ].Value == "*" )
 				{
-					token.Length = UnspecifiableInt.Variable;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -246,7 +246,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "width" ].Value == "*" )
 				{
-					token.Width = UnspecifiableInt.Variable;
+					token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -257,7 +257,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "precision" ].Value == "*" )
 				{
-					token.Precision = UnspecifiableInt.Variable;
+					token.Precision = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -345,7 +345,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "length" ].Value == "*" )
 				{
-					token.Length = UnspecifiableInt.Variable;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -397,7 +397,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "length" ].Value == "*" )
 				{
-					token.Length = UnspecifiableInt.Variable;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -463,7 +463,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if(	match.Groups[ "width" ].Value == "*" )
 				{
-					token.Width = UnspecifiableInt.Variable;
+					token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -474,7 +474,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "precision" ].Value == "*" )
 				{
-					token.Precision = UnspecifiableInt.Variable;
+					token.Precision = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -500,7 +500,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "length" ].Value == "*" )
 				{
-					token.Length = UnspecifiableInt.Variable;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -522,7 +522,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "width" ].Value == "*" )
 				{
-					token.Width = UnspecifiableInt.Variable;
+					token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -533,7 +533,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			{
 				if( match.Groups[ "precision" ].Value == "*" )
 				{
-					token.Precision = UnspecifiableInt.Variable;
+					token.Precision = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{

@@ -97,7 +97,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 		{
 			// A string list with no explicit count starts Unspecified, so ToSpecifier writes only
 			// the ','.
-			Length = UnspecifiableInt.Unspecified;
+			Length = FormatStringToken.UnspecifiedFieldValue;
 		}
 		#endregion Constructor
 
@@ -105,9 +105,9 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 
 		public long Length { get; set; }
 
-		public bool LengthIsUnspecified { get { return Length == UnspecifiableInt.Unspecified; } }
+		public bool LengthIsUnspecified { get { return Length == FormatStringToken.UnspecifiedFieldValue; } }
 
-		public bool LengthIsVariable { get { return Length == UnspecifiableInt.Variable; } }
+		public bool LengthIsVariable { get { return Length == FormatStringToken.VariableFieldValue; } }
 		#endregion Properties
 
 		#region Other methods

@@ -26,7 +26,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		protected ScanfBinaryToken( ScanfTokenType type, Match match )
 			: base( type, match )
 		{
-			Length = UnspecifiableInt.Unspecified;
+			Length = FormatStringToken.UnspecifiedFieldValue;
 			SizeModifier = String.Empty;
 			ByteOrder = Visa.ByteOrder.BigEndian;
 		}
@@ -45,9 +45,9 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 
 		public long Length { get; set; }
 
-		public bool LengthIsUnspecified { get { return Length == UnspecifiableInt.Unspecified; } }
+		public bool LengthIsUnspecified { get { return Length == FormatStringToken.UnspecifiedFieldValue; } }
 
-		public bool LengthIsVariable { get { return Length == UnspecifiableInt.Variable; } }
+		public bool LengthIsVariable { get { return Length == FormatStringToken.VariableFieldValue; } }
 	}
 
 	public class ScanfBinaryBlockToken : ScanfBinaryToken
@@ -102,16 +102,16 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		protected ScanfStringToken( ScanfTokenType tokenType, Match match )
 			: base( tokenType, match )
 		{
-			Width = UnspecifiableInt.Unspecified;
+			Width = FormatStringToken.UnspecifiedFieldValue;
 		}
 
 		#region Properties
 
 		public long Width { get; set; }
 
-		public bool WidthIsUnspecified { get { return Width == UnspecifiableInt.Unspecified; } }
+		public bool WidthIsUnspecified { get { return Width == FormatStringToken.UnspecifiedFieldValue; } }
 
-		public bool WidthIsVariable { get { return Width == UnspecifiableInt.Variable; } }
+		public bool WidthIsVariable { get { return Width == FormatStringToken.VariableFieldValue; } }
 
 		#endregion Properties
 	}
@@ -217,7 +217,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		protected ScanfNumericToken( ScanfTokenType type, Match match )
 			: base( type, match )
 		{
-			Width = UnspecifiableInt.Unspecified;
+			Width = FormatStringToken.UnspecifiedFieldValue;
 			Ieee488Format = FormatString488NumericFormat.None;
 			SizeModifier = String.Empty;
 		}
@@ -236,9 +236,9 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		public System.Type DataType { get; internal set; }
 
 
-		public bool WidthIsUnspecified { get { return Width == UnspecifiableInt.Unspecified; } }
+		public bool WidthIsUnspecified { get { return Width == FormatStringToken.UnspecifiedFieldValue; } }
 
-		public bool WidthIsVariable { get { return Width == UnspecifiableInt.Variable; } }
+		public bool WidthIsVariable { get { return Width == FormatStringToken.VariableFieldValue; } }
 
 		public bool SizeModifierIsUnspecified { get { return SizeModifier.Length == 0; } }
 
@@ -341,7 +341,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		public ScanfNumericListToken( Match match )
 			: base( ScanfTokenType.NumericList, match )
 		{
-			Length = UnspecifiableInt.Unspecified;
+			Length = FormatStringToken.UnspecifiedFieldValue;
 		}
 		#endregion Constructor
 
@@ -416,9 +416,9 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 
 		public long Length { get; set; }
 
-		public bool LengthIsUnspecified { get { return Length == UnspecifiableInt.Unspecified; } }
+		public bool LengthIsUnspecified { get { return Length == FormatStringToken.UnspecifiedFieldValue; } }
 
-		public bool LengthIsVariable { get { return Length == UnspecifiableInt.Variable; } }
+		public bool LengthIsVariable { get { return Length == FormatStringToken.VariableFieldValue; } }
 		#endregion Properties
 	}
 }

@@ -1,0 +1,7 @@
+namespace Calvarix.Visa
+{
+    /// <summary>Specifies a remote/local (REN) control mode.</summary>
+    public enum RemoteLocalMode
+    {
+    }
+}
