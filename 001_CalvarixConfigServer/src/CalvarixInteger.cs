@@ -36,9 +36,7 @@ namespace Calvarix.ConfigServer
             switch (reader.Name)
             {
                 case "Value":
-                    // Read as int, so a stored value outside the 32-bit range fails to load even
-                    // though Value is a long.
-                    Value = reader.ReadElementContentAsInt();
+                    Value = reader.ReadElementContentAsLong();
                     break;
                 case "Units":
                     Units = reader.ReadElementContentAsString();

@@ -702,16 +702,17 @@ namespace Calvarix.ConfigServer
         {
             foreach (var sourcePhysicalName in sourcePhysicalNames)
             {
-                var targetPhysicalName = new PhysicalName(sourcePhysicalName.Name)
-                {
-                    RCName = sourcePhysicalName.RCName
-                };
-
+                var targetPhysicalRanges = new List<Entity>();
                 foreach (var sourcePhysicalRange in sourcePhysicalName.PhysicalRanges)
                 {
                     var targetPhysicalRange = new PhysicalRange(sourcePhysicalRange.Name, sourcePhysicalRange.Min, sourcePhysicalRange.Max);
-                    targetPhysicalName.PhysicalRanges.Add(targetPhysicalRange);
+                    targetPhysicalRanges.Add(targetPhysicalRange);
                 }
+
+                var targetPhysicalName = new PhysicalName(sourcePhysicalName.Name, targetPhysicalRanges.ToArray())
+                {
+                    RCName = sourcePhysicalName.RCName
+                };
 
                 CopyPhysicalNames(sourcePhysicalName.PhysicalNames, targetPhysicalName.PhysicalNames);
 
@@ -780,6 +781,9 @@ namespace Calvarix.ConfigServer
                 // on what Add does.
                 targetDataComponent.UsedInSession = sourceDataComponent.UsedInSession;
 
+                // A session already holds a clone of its module's required component; the
+                // source's copy replaces it.
+                _ = targetDataComponents.Remove(targetDataComponent.Name);
                 targetDataComponents.Add(targetDataComponent);
             }
         }
@@ -882,13 +886,14 @@ namespace Calvarix.ConfigServer
 
             foreach (var sourceVirtualName in sourceSession.VirtualNames)
             {
-                VirtualName targetVirtualName = new VirtualName(sourceVirtualName.Name, sourceVirtualName.MapTo);
+                var targetVirtualRanges = new List<VirtualRange>();
                 foreach (var sourceVirtualRange in sourceVirtualName.VirtualRanges)
                 {
                     VirtualRange targetVirtualRange = new VirtualRange(sourceVirtualRange.Name, sourceVirtualRange.Min, sourceVirtualRange.Max,
                         startingPhysicalIndex: sourceVirtualRange.StartingPhysicalIndex);
-                    targetVirtualName.VirtualRanges.Add(targetVirtualRange);
+                    targetVirtualRanges.Add(targetVirtualRange);
                 }
+                VirtualName targetVirtualName = new VirtualName(sourceVirtualName.Name, sourceVirtualName.MapTo, targetVirtualRanges.ToArray());
                 targetSession.VirtualNames.Add(targetVirtualName);
             }
 
@@ -909,6 +914,7 @@ namespace Calvarix.ConfigServer
             {
                 var targetSession = CreateSessionFromSourceSession(sourceSession, targetStore,
                     (sessionName, childEntities) => new Session(sourceSession.Name, childEntities));
+                targetSession.Description = sourceSession.Description;
 
                 targetStore.Sessions.Add(targetSession);
             }

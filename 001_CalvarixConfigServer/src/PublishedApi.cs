@@ -196,6 +196,10 @@ namespace Calvarix.ConfigServer
             {
                 return CalvarixPublishedApiName.CalvarixDigitizer;
             }
+            else if (name == "CalvarixLxiSync")
+            {
+                return CalvarixPublishedApiName.CalvarixLxiSync;
+            }
             else
             {
                 throw new ArgumentException(

@@ -268,6 +268,11 @@ namespace Calvarix.ConfigServer
         {
             // This runs for the store's master collection. Removal is refused while any software
             // module lists the API, or refers to it through an CalvarixApiReference data component.
+            if (Parent is SoftwareModule)
+            {
+                return;
+            }
+
             foreach (var configStoreModule in ConfigStore.SoftwareModules)
             {
                 foreach (var referencedPublishedApi in configStoreModule.PublishedAPIs)
