@@ -122,7 +122,8 @@ namespace Calvarix.Visa.FormattedIO
 					Type target = token.TokenType == ScanfTokenType.Numeric ? elementType
 						: token is IScanfArrayToken ? elementType.MakeArrayType() : typeof(string);
 					bool unbounded = token is IScanfArrayToken arrayToken ? arrayToken.LengthIsUnspecified
-						: token is ScanfStringToken stringToken && stringToken.WidthIsUnspecified;
+						: token is ScanfStringToken stringToken && stringToken.WidthIsUnspecified
+							&& !(token is ScanfCharacterToken character && character.StopCharacter == ScanfStopCharacter.None);
 					if (unbounded)
 						throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Resources.MissingLengthSpecifierForPointerArgument, token.Position));
 
@@ -324,21 +325,21 @@ namespace Calvarix.Visa.FormattedIO
 			}
 		}
 		/// <summary>
-		/// Skips white space, and commas when asked; the first other character is put back. White
-		/// space left from an earlier message (its final linefeed) does not end a field: until
-		/// this call has read data, the skip carries on into the next message.
+		/// Skips white space; the first other character is put back. Before a field, commas are
+		/// skipped too, and white space left from an earlier message (its final linefeed) does not
+		/// end the field: until this call has read data, the skip carries on into the next message.
 		/// </summary>
-		private static void SkipWhiteSpace(Input input, bool commas)
+		private static void SkipWhiteSpace(Input input, bool beforeField)
 		{
 			char ch;
 			while (input.TryRead(out ch))
 			{
-				if (!char.IsWhiteSpace(ch) && !(commas && ch == ','))
+				if (!char.IsWhiteSpace(ch) && !(beforeField && ch == ','))
 				{
 					input.Unread();
 					return;
 				}
-				if (commas && !input.DataSeen)
+				if (beforeField && !input.DataSeen)
 					input.End = false;
 			}
 		}
@@ -463,10 +464,12 @@ namespace Calvarix.Visa.FormattedIO
 			bool swap = true;
 			if (token.TokenType == ScanfTokenType.BinaryBlock)
 			{
-				char ch;
-				if (!input.TryRead(out ch) || ch != '#')
+				// The header is read as binary too, so the reader never stops at a termination
+				// character while it fills its buffer with the data behind the header.
+				if (input.ReadHeaderCharacter() != '#')
 					throw new FormatException(Resources.Ieee488NumericPrefixNotReceived);
-				if (!input.TryRead(out ch) || !char.IsDigit(ch))
+				char ch = input.ReadHeaderCharacter();
+				if (!char.IsDigit(ch))
 					throw new FormatException(Resources.NumericDataNotReceived);
 				if (ch == '0')
 				{
@@ -480,7 +483,8 @@ namespace Calvarix.Visa.FormattedIO
 					StringBuilder header = new StringBuilder();
 					for (int i = ch - '0'; i > 0; --i)
 					{
-						if (!input.TryRead(out ch) || !char.IsDigit(ch))
+						ch = input.ReadHeaderCharacter();
+						if (!char.IsDigit(ch))
 							throw new FormatException(Resources.NumericDataNotReceived);
 						header.Append(ch);
 					}
@@ -698,6 +702,14 @@ namespace Calvarix.Visa.FormattedIO
 						break;
 				}
 				return data.ToArray();
+			}
+			/// <summary>
+			/// One byte of a block header, or '\0' at the message end.
+			/// </summary>
+			internal char ReadHeaderCharacter()
+			{
+				byte[] data = ReadBytes(1);
+				return data.Length == 0 ? '\0' : (char)data[0];
 			}
 			/// <summary>
 			/// A '#' width or length takes the next input; other values pass through, so an
