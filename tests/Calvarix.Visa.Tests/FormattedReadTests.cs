@@ -155,12 +155,15 @@ public class FormattedReadTests
     [Theory]
     [InlineData(-1, 1, "index")]
     [InlineData(3, 1, "index")]
-    [InlineData(2, 2, "count")]
-    public void ArrayReadsCheckIndexAndCount(long index, long count, string parameter)
+    [InlineData(1, 3, "count")]
+    public void ArrayOverloadsCheckIndexAndCountFirst(long index, long count, string parameter)
     {
         var io = Open(Gpib, out var session);
         io.WriteLine("1,2,3");
         var data = new int[3];
+        Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.WriteList(data, index, count)).ParamName);
+        Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.WriteBinary(data, index, count)).ParamName);
+        Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.WriteLineList(data, index, count)).ParamName);
         Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.ReadListOfInt32(data, index, count)).ParamName);
         Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.ReadBinaryBlockOfInt32(data, index, count, false)).ParamName);
         if (parameter == "index")

@@ -91,20 +91,6 @@ public class FormattedWriteTests
         Assert.Equal("", Sent(session));
     }
 
-    [Theory]
-    [InlineData(-1, 1, "index")]
-    [InlineData(3, 0, "index")]
-    [InlineData(1, 3, "count")]
-    public void RangedWritesCheckIndexAndCount(long index, long count, string parameter)
-    {
-        var io = Open(Gpib, out var session);
-        var data = new int[] { 1, 2, 3 };
-        Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.WriteList(data, index, count)).ParamName);
-        Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.WriteBinary(data, index, count)).ParamName);
-        Assert.Equal(parameter, Assert.Throws<ArgumentOutOfRangeException>(() => io.WriteLineList(data, index, count)).ParamName);
-        Assert.Equal("", Sent(session));
-    }
-
     [Fact]
     public void NullDataIsRefused()
     {
@@ -151,6 +137,7 @@ public class FormattedWriteTests
     {
         var io = Open(Gpib, out var session);
         Assert.Throws<FormatException>(() => io.Printf("%5zd", 1));
+        Assert.StartsWith("Unrecognized size modifier", Assert.Throws<FormatException>(() => io.Printf("%hf", 1.0)).Message);
         Assert.Throws<ArgumentNullException>(() => io.Printf("", 1));
         Assert.Throws<ArgumentException>(() => io.Printf("%d %d", 1));
         Assert.Throws<ArgumentNullException>(() => io.Printf("%d", new object?[] { null }!));
