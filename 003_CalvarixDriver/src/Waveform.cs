@@ -456,12 +456,12 @@ namespace Calvarix.Driver
                     // A finite double beyond the float range is turned into the matching infinity
                     // and counted, so the stored float is infinite rather than silently
                     // overflowing.
-                    if (newValue < float.MinValue)  // constant -3.4028234663852886E+38
+                    if (double.IsFinite(newValue) && newValue < float.MinValue)  // constant -3.4028234663852886E+38
                     {
                         newValue = double.NegativeInfinity;
                         numberOfClips++;
                     }
-                    else if (newValue > float.MaxValue)  // constant 3.4028234663852886E+38
+                    else if (double.IsFinite(newValue) && newValue > float.MaxValue)  // constant 3.4028234663852886E+38
                     {
                         newValue = double.PositiveInfinity;
                         numberOfClips++;
