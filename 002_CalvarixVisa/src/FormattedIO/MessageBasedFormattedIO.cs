@@ -93,7 +93,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <summary>
         /// Printf block formats always begin with "%*", so the element count is taken from the
         /// argument list. The WriteBinary methods pass that count to PrintfArray right after the
-        /// data pointer. Example: Int16 under SignedInteger yields "%*hb".
+        /// data pointer. Example: Int16 under DefiniteLengthBlockData yields "%*hb".
         /// </summary>
         private string GetBinaryPrintfFormatStringFromCurrentBinaryEncoding(Type dataType)
         {
@@ -113,7 +113,7 @@ namespace Calvarix.Visa.FormattedIO
 
         /// <summary>
         /// Joins a prefix, a size modifier and a conversion letter, chosen from BinaryEncoding and
-        /// the element type. The header encodings, SignedInteger and IndefiniteLengthBlockData,
+        /// the element type. The header encodings, DefiniteLengthBlockData and IndefiniteLengthBlockData,
         /// keep the type's own modifier and end in 'b' or 'B'. The raw encodings switch to an
         /// integer-width modifier, end in 'y', and add a byte-order flag for little endian. Any
         /// other enum value falls through to the final throw.
@@ -125,7 +125,7 @@ namespace Calvarix.Visa.FormattedIO
             string sizeModifier = GetBinaryFormatStringSizeModifier(type);
 
             // Both header encodings share this path and differ only in the final letter: 'b' for
-            // SignedInteger and 'B' for IndefiniteLengthBlockData.
+            // DefiniteLengthBlockData and 'B' for IndefiniteLengthBlockData.
             if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData || BinaryEncoding == BinaryEncoding.IndefiniteLengthBlockData)
             {
                 // 64-bit integers are refused for header encodings, even though the size table
@@ -136,7 +136,7 @@ namespace Calvarix.Visa.FormattedIO
                     throw new InvalidOperationException(Resources.BinaryBlockOfLongNotSupported);
                 }
 
-                // Examples: Single with the printf prefix under SignedInteger gives "%*zb". Byte
+                // Examples: Single with the printf prefix under DefiniteLengthBlockData gives "%*zb". Byte
                 // has an empty modifier, so it gives "%*b". UInt16 with the scanf prefix under
                 // IndefiniteLengthBlockData gives "%hB".
                 return formatPrefix + sizeModifier + (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData ? 'b' : 'B');
@@ -318,7 +318,7 @@ namespace Calvarix.Visa.FormattedIO
                 // seek left in the reader-writer is still in place when the block is parsed.
                 ScanfNoDiscardException<TElement[]>(format, out output);
 
-                // Set by the ReadLine forms. The trailing-data skip acts only under SignedInteger,
+                // Set by the ReadLine forms. The trailing-data skip acts only under DefiniteLengthBlockData,
                 // so for the other encodings flush changes nothing.
                 if (flush)
                 {
@@ -1513,7 +1513,7 @@ namespace Calvarix.Visa.FormattedIO
             }
             
             // Re-read on every call, so changing BinaryEncoding between writes changes how the
-            // next block is framed. Byte yields "%*b" under SignedInteger, "%*B" under
+            // next block is framed. Byte yields "%*b" under DefiniteLengthBlockData, "%*B" under
             // IndefiniteLengthBlockData, "%*y" for raw big endian and "%*!oly" for raw little
             // endian.
             string format = GetBinaryPrintfFormatStringFromCurrentBinaryEncoding(typeof(Byte));
@@ -3440,7 +3440,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The array of unsigned 8-bit integers.</returns>
         public Byte[] ReadLineBinaryBlockOfByte(bool seekToBlock)
         {
-            // flush is true, so under SignedInteger the data after the definite-length block is
+            // flush is true, so under DefiniteLengthBlockData the data after the definite-length block is
             // consumed.
             return ReadBinaryBlock<Byte>(seekToBlock, true);
         }
@@ -3477,7 +3477,7 @@ namespace Calvarix.Visa.FormattedIO
                 // Reads into the caller's array with capacity data.Length - index. Example: a
                 // 100-byte array with index 10 leaves room for 90 elements.
                 Int64 elementsRead = ReadBinaryBlockOfByte(data, index, data.Length - index, seekToBlock);
-                // Runs after the block and acts only under SignedInteger; it uses the Scanf
+                // Runs after the block and acts only under DefiniteLengthBlockData; it uses the Scanf
                 // variant that skips DiscardCachedException.
                 SkipUntilEndIfDefiniteLengthBlock();
                 // Returns what the block read reported, not the number of bytes skipped
@@ -3560,7 +3560,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The array of signed 8-bit integers.</returns>
         public SByte[] ReadLineBinaryBlockOfSByte(bool seekToBlock)
         {
-            // Discards the data after the block under SignedInteger.
+            // Discards the data after the block under DefiniteLengthBlockData.
             return ReadBinaryBlock<SByte>(seekToBlock, true);
         }
 
@@ -3676,7 +3676,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The array of signed 16-bit integers.</returns>
         public Int16[] ReadLineBinaryBlockOfInt16(bool seekToBlock)
         {
-            // Reads the 16-bit block and then discards the trailer under SignedInteger.
+            // Reads the 16-bit block and then discards the trailer under DefiniteLengthBlockData.
             return ReadBinaryBlock<Int16>(seekToBlock, true);
         }
 
@@ -4083,7 +4083,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>A array of signed 64-bit integers.</returns>
         public Int64[] ReadBinaryBlockOfInt64(bool seekToBlock)
         {
-            // Under SignedInteger or IndefiniteLengthBlockData the format builder throws before
+            // Under DefiniteLengthBlockData or IndefiniteLengthBlockData the format builder throws before
             // any input is read.
             return ReadBinaryBlock<Int64>(seekToBlock, false);
         }
@@ -4173,7 +4173,7 @@ namespace Calvarix.Visa.FormattedIO
             {
                 // Capacity in eight-byte elements.
                 Int64 elementsRead = ReadBinaryBlockOfInt64(data, index, data.Length - index, seekToBlock);
-                // Acts only under SignedInteger.
+                // Acts only under DefiniteLengthBlockData.
                 SkipUntilEndIfDefiniteLengthBlock();
                 // Element count from the block read.
                 return elementsRead;
