@@ -19,7 +19,7 @@ internal sealed class VisaAssemblyLoadContext : AssemblyLoadContext
     private readonly string _directory;
 
     public VisaAssemblyLoadContext(AssemblyName visaAssemblyName, string visaAssemblyPath)
-        : base(visaAssemblyName.Name, isCollectible: true)
+        : base(visaAssemblyName.Name)
     {
         _directory = Path.GetDirectoryName(visaAssemblyPath)!;
         VisaAssembly = LoadFromAssemblyPath(visaAssemblyPath);
