@@ -9,6 +9,7 @@ schemaDir="/usr/share/CALVARIX Foundation/CALVARIX"
 mkdir -p "$schemaDir"
 cp "$here/CalvarixConfigurationStore_1-6.xsd" "$schemaDir/"
 [ -n "$1" ] || exit 0
+mkdir -p "$(dirname "$1")"
 tmp=$(mktemp -d)
 trap 'rm -rf "$tmp"' EXIT
 cat > "$tmp/SetMasterStore.cs" <<'CS'
