@@ -61,7 +61,7 @@ public sealed class LoopbackResourceManager : IResourceManager
     public IVisaSession Open(string resourceName, AccessModes accessModes, int timeoutMilliseconds, out ResourceOpenStatus openStatus)
     {
         ParseResult parsed = Parse(resourceName);
-        if (!Resources.Any(listed => TryParse(listed) == parsed))
+        if (!Resources.Select(TryParse).Contains(parsed))
             throw new VisaException($"No loopback resource {resourceName}");
 
         openStatus = ResourceOpenStatus.Unknown;

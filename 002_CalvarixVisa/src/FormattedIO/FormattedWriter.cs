@@ -355,12 +355,12 @@ namespace Calvarix.Visa.FormattedIO
 				int elementSize = input.ArrayPointer == IntPtr.Zero ? 0 : ByteUtility.SizeOfNumeric(input.ElementType);
 				for (int i = 0; i < input.Length; ++i)
 				{
-					object element = input.ArrayPointer == IntPtr.Zero ? input.GetElement<object>(i) :
+					object? element = input.ArrayPointer == IntPtr.Zero ? input.GetElement<object>(i) :
 						Marshal.PtrToStructure(input.ArrayPointer + i * elementSize, input.ElementType);
 
 					// Each element gets its own argument list, so variable width and precision
 					// come from the values already taken above.
-					List<object> elementArgs = new List<object>();
+					List<object?> elementArgs = new List<object?>();
 					if (token.WidthIsVariable)
 						elementArgs.Add(width);
 					if (token.PrecisionIsVariable)
