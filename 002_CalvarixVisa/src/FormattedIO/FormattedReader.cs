@@ -235,13 +235,17 @@ namespace Calvarix.Visa.FormattedIO
 						Type type = target.IsArray ? target.GetElementType()! : list.DataType;
 
 						// Elements are separated by commas; the list ends at the first other
-						// character, which is left for the next token, or after length elements.
+						// character, which is left for the next token, or after length elements
+						// (a length of 0 reads nothing).
 						List<object> values = new List<object>();
-						do
+						if (length != 0)
 						{
-							values.Add(ConvertTo(ReadNumber(input, list, width, type), type));
+							do
+							{
+								values.Add(ConvertTo(ReadNumber(input, list, width, type), type));
+							}
+							while (values.Count != length && NextIsComma(input));
 						}
-						while (values.Count != length && NextIsComma(input));
 
 						Array array = Array.CreateInstance(type, values.Count);
 						for (int i = 0; i < values.Count; ++i)
@@ -286,11 +290,14 @@ namespace Calvarix.Visa.FormattedIO
 						// Only the first element skips leading commas, so an empty element between
 						// two commas is kept as an empty string.
 						List<string> values = new List<string>();
-						do
+						if (length != 0)
 						{
-							values.Add(ReadString(input, width, list.QuoteHandling, values.Count == 0));
+							do
+							{
+								values.Add(ReadString(input, width, list.QuoteHandling, values.Count == 0));
+							}
+							while (values.Count != length && NextIsComma(input));
 						}
-						while (values.Count != length && NextIsComma(input));
 						return ConvertTo(values.ToArray(), target);
 					}
 
