@@ -1,7 +1,10 @@
 using Calvarix.Visa.ConflictManager;
 using Calvarix.Visa.ConflictManager.Internal;
+using Calvarix.Visa.Internal;
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Loader;
 
 namespace Calvarix.Visa
 {
@@ -586,7 +589,8 @@ namespace Calvarix.Visa
 
             try
             {
-                // Instantiate new one.
+                // Instantiate new one, its assembly found in the vendor folder named by the vendor id in 4 hex digits.
+                using var resolver = new VisaAssemblyResolver(new AssemblyName(visa.Location.Substring(visa.Location.IndexOf(',') + 1)).Name!, visa.ResourceManufacturerId.ToString("X4"), AssemblyLoadContext.Default);
                 Type srmType = Type.GetType(visa.Location);
                 // An instance that does not implement IResourceManager becomes null and is not
                 // cached, so it is tried again on the next lookup.
