@@ -54,6 +54,23 @@ public sealed class GlobalResourceManagerTests : IDisposable
         Assert.Equal(new[] { Socket, Serial }, GlobalResourceManager.Find("[AT]?*"));
     }
 
+    [Fact]
+    public void FindKeepsOneNamePerExpandedNameAndNamesNoImplementationCanParse()
+    {
+        // One implementation: a second would look up the chosen handler of the odd name's empty resource class, which the table refuses.
+        Install(Installed(A));
+        string? listed = Environment.GetEnvironmentVariable("LoopbackVisaResources");
+        Environment.SetEnvironmentVariable("LoopbackVisaResources", "GPIB0::5::INSTR;gpib0::5;odd name");
+        try
+        {
+            Assert.Equal(new[] { Gpib, "odd name" }, GlobalResourceManager.Find());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LoopbackVisaResources", listed);
+        }
+    }
+
     [Theory]
     [InlineData("USB?*", typeof(VisaException))]
     [InlineData("", typeof(ArgumentException))]
