@@ -14,7 +14,7 @@ namespace ConfigServerExample
         {
             var api = new PublishedApi(CalvarixPublishedApiName.CalvarixDmm, CalvarixPublishedApiType.CalvarixNet, 1, 0);
             var module = new CalvarixNetSoftwareModule("ExampleDmm", "Example.Dmm.Driver, Example.Dmm", "dmm", api);
-            var asset = new HardwareAsset("BenchDmm", "TCPIP0::192.168.0.10::INSTR");
+            var asset = new HardwareAsset("BenchDmm", "TCPIP0::localhost::INSTR");
             var session = new DriverSession("DmmSession", module, asset) { Simulate = true };
             new ConfigStore(api, module, asset, session, new LogicalName("MyDmm", session)).Save(ConfigStoreLocation.Master);
 

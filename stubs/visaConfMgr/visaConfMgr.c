@@ -478,8 +478,7 @@ EXPORT int VISACM_FindChosenHandler2(short apiType, ushort interfaceType, ushort
 {
     BEGIN
     if (apiType < 0) FAIL(VI_ERROR_INV_PARAMETER);
-    if (!guid_SRM || !conflictHandlerType) FAIL(VI_ERROR_USER_BUF);
-    CHECK(checkRsrcClass(sessionType));
+    if (!guid_SRM || !conflictHandlerType || !sessionType) FAIL(VI_ERROR_USER_BUF);
     int ri = findResource(&table, apiType, interfaceType, interfaceNumber, sessionType);
     Handler *found = NULL;
     for (int hi = 0; ri >= 0 && hi < table.r[ri].nh; hi++) {

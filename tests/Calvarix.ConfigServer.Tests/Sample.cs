@@ -17,7 +17,7 @@ namespace Calvarix.ConfigServer.Tests
             store.Add(netModule,
                 new CalvarixComSoftwareModule("ComModule", "fgen", "Fgen.Driver", com),
                 new CalvarixCSoftwareModule("CModule", "scope", "/lib/scope32.so", "/lib/scope64.so", c),
-                new HardwareAsset("Asset", "TCPIP0::10.0.0.1::INSTR", new CalvarixString("Serial", "42", usedInSession: SessionUsage.None)));
+                new HardwareAsset("Asset", "TCPIP0::localhost::INSTR", new CalvarixString("Serial", "42", usedInSession: SessionUsage.None)));
             var driverSession = new DriverSession("DmmSession", netModule, store.HardwareAssets["Asset"], new VirtualName("Input", "CH1"),
                 new CalvarixReal("Aperture", 0.5, "s"), new CalvarixBoolean("Auto", true)) { Simulate = true, DriverSetup = "Model=X" };
             var session = new Session("FgenSession", store.SoftwareModules["ComModule"],

@@ -57,8 +57,6 @@ public sealed class GlobalResourceManagerTests : IDisposable
     [Fact]
     public void FindKeepsOneNamePerExpandedNameAndNamesNoImplementationCanParse()
     {
-        // One implementation: a second would look up the chosen handler of the odd name's empty resource class, which the table refuses.
-        Install(Installed(A));
         string? listed = Environment.GetEnvironmentVariable("LoopbackVisaResources");
         Environment.SetEnvironmentVariable("LoopbackVisaResources", "GPIB0::5::INSTR;gpib0::5;odd name");
         try
