@@ -160,13 +160,13 @@ namespace Calvarix.ConfigServer
             // in the collection, so it will not yet have a parent
             try
             {
-                value.ParentCollection = this;
+                SetParentCollection(value, this);
                 OnInsertComplete(key, value);
             }
             catch
             {
                 InnerDictionary.Remove(key);
-                value.ParentCollection = null;
+                SetParentCollection(value, null);
                 throw;
             }
         }
@@ -183,7 +183,7 @@ namespace Calvarix.ConfigServer
             {
                 // In case the entity gets added to another collection before
                 // this method returns, set the parent collection to null
-                entity.ParentCollection = null;
+                SetParentCollection(entity, null);
             }
             InnerDictionary.Clear();
             OnClearComplete();
@@ -219,12 +219,12 @@ namespace Calvarix.ConfigServer
                 InnerDictionary.Remove(key);
                 try
                 {
-                    value.ParentCollection = null;
+                    SetParentCollection(value, null);
                     OnRemoveComplete(key, value);
                 }
                 catch
                 {
-                    value.ParentCollection = this;
+                    SetParentCollection(value, this);
                     InnerDictionary.Add(key, value);
                     throw;
                 }
@@ -244,6 +244,17 @@ namespace Calvarix.ConfigServer
                 OnGet(key, value);
             }
             return foundIt;
+        }
+
+        /// <summary>
+        /// A collection that only refers to entities owned elsewhere leaves their owner as it is.
+        /// </summary>
+        private void SetParentCollection(TEntity entity, IEntityCollection parentCollection)
+        {
+            if (!ShouldSerializeReferences)
+            {
+                entity.ParentCollection = parentCollection;
+            }
         }
 
         protected virtual string GetDebuggerDisplay()

@@ -141,6 +141,26 @@ namespace Calvarix.ConfigServer.Tests
         }
 
         [Fact]
+        public void SavesALoadedStoreThatLostAModuleOrAnApiFromAModulesList()
+        {
+            string path = Machine.File("module.config"), again = Machine.File("module-again.config");
+            Sample.Build().Save(path);
+            ConfigStore store = ConfigStore.Load(path);
+            Assert.True(store.SoftwareModules.Remove("NetModule"));
+            store.Save(again);
+            ConfigStore loaded = ConfigStore.Load(again);
+            Assert.False(loaded.SoftwareModules.ContainsKey("NetModule"));
+            Assert.True(loaded.PublishedApis.ContainsKey(CalvarixPublishedApiName.CalvarixDmm, CalvarixPublishedApiType.CalvarixNet, 1, 0));
+
+            store = ConfigStore.Load(path);
+            Assert.True(store.SoftwareModules["NetModule"].PublishedAPIs.Remove(CalvarixPublishedApiName.CalvarixDmm, CalvarixPublishedApiType.CalvarixNet, 1, 0));
+            store.Save(again);
+            loaded = ConfigStore.Load(again);
+            Assert.Equal(0, loaded.SoftwareModules["NetModule"].PublishedAPIs.Count);
+            Assert.True(loaded.PublishedApis.ContainsKey(CalvarixPublishedApiName.CalvarixDmm, CalvarixPublishedApiType.CalvarixNet, 1, 0));
+        }
+
+        [Fact]
         public void ParsesAndFormatsPublishedApiNamesAndTypes()
         {
             foreach (CalvarixPublishedApiName name in Enum.GetValues(typeof(CalvarixPublishedApiName)))
