@@ -114,11 +114,11 @@ public class FormattedWriteTests
     {
         var io = Open(resource, out var session);
         io.TypeFormatter = new PointFormatter();
-        io.Printf("V");
+        io.Printf("V%s", new Point { X = 3, Y = 4 });
         io.Printf("%d,%-4s|%05.1f,%x,%c,%,s;", 42, "ab", 2.26, 255, 'Z', new[] { new Point { X = 1, Y = -2 }, new Point() });
         io.Printf("%,3d;%,*hd;%Qs;", new[] { 1, 2, 3 }, 2, new short[] { -1, 7, 9 }, "q");
         io.PrintfAndFlush("%@3e%%", 1500.0);
-        Assert.Equal("V42,ab  |002.3,ff,Z,(1;-2),(0;0);1,2,3;-1,7;\"q\";1.500000e+003%|", Sent(session));
+        Assert.Equal("V(3;4)42,ab  |002.3,ff,Z,(1;-2),(0;0);1,2,3;-1,7;\"q\";1.500000e+003%|", Sent(session));
 
         int[] values = { 10, 20, 30 };
         double[] reals = { 0.5 };
@@ -142,6 +142,7 @@ public class FormattedWriteTests
         Assert.Throws<ArgumentException>(() => io.Printf("%d %d", 1));
         Assert.Throws<ArgumentNullException>(() => io.Printf("%d", new object?[] { null }!));
         Assert.Throws<ArgumentException>(() => io.Printf("%,s", new object[] { new[] { new Point() } }));
+        Assert.Throws<ArgumentException>(() => io.Printf("%s", new Point()));
         Assert.Throws<FormatException>(() => io.Printf("%d", "text"));
         Assert.Throws<FormatException>(() => io.Printf("%lb", new object[] { new long[] { 1 } }));
         // Output of the tokens before a failing one stays in the write buffer.

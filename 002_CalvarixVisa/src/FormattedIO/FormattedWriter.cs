@@ -1085,7 +1085,10 @@ namespace Calvarix.Visa.FormattedIO
 		/// </summary>
 		private static string GetStringArg(ITypeFormatter typeFormatter, IList args, ref int argIndex)
 		{
-			object data = GetArg<object>(args, ref argIndex);
+			// Taken as it is: converting to object would refuse any argument that is not IConvertible.
+			if (argIndex == args.Count)
+				throw new ArgumentException(Resources.NotEnoughInputArguments);
+			object data = args[argIndex++];
 
 			string str = data as string;
 			if (str != null)
