@@ -52,8 +52,7 @@ namespace Calvarix.ConfigServer
         {
             base.WriteElement(writer);
             writer.WriteElementString("Units", Units);
-            // Written with the current culture's formatting rather than XmlConvert.
-            writer.WriteElementString("Value", Value.ToString());
+            writer.WriteElementString("Value", XmlConvert.ToString(Value));
         }
     }
 }

@@ -547,12 +547,12 @@ namespace Calvarix.ConfigServer
         /// <returns> <see cref="DriverSession"/> </returns>
         public DriverSession GetDriverSession(string name)
         {
-            // A logical name found here whose session is not a DriverSession yields null instead
-            // of a bad cast; the ContainsKey check guards the cast below.
+            // A logical name found here with no session, or whose session is not a DriverSession,
+            // yields null instead of a bad cast; the checks guard the cast below.
             if (LogicalNames.ContainsKey(name))
             {
                 // If a logical name references a session then the session name must exist in sessions
-                if (!DriverSessions.ContainsKey(LogicalNames[name].Session.Name))
+                if (LogicalNames[name].Session == null || !DriverSessions.ContainsKey(LogicalNames[name].Session.Name))
                 {
                     return null;
                 }

@@ -177,8 +177,13 @@ namespace Calvarix.ConfigServer
         public void Clear()
         {
             OnClear();
-            // OnClear can veto by throwing before anything is detached; no per-item OnRemove hook
-            // runs here.
+            // OnClear or any item's OnRemove (for example a still-referenced entity) can veto by
+            // throwing before anything is detached.
+            var entries = new List<KeyValuePair<string, TEntity>>(InnerDictionary);
+            foreach (var entry in entries)
+            {
+                OnRemove(entry.Key, entry.Value);
+            }
             foreach (TEntity entity in InnerDictionary.Values)
             {
                 // In case the entity gets added to another collection before
@@ -186,6 +191,11 @@ namespace Calvarix.ConfigServer
                 SetParentCollection(entity, null);
             }
             InnerDictionary.Clear();
+            // Each item's OnRemoveComplete keeps mirrored collections in step, as Remove does.
+            foreach (var entry in entries)
+            {
+                OnRemoveComplete(entry.Key, entry.Value);
+            }
             OnClearComplete();
         }
 

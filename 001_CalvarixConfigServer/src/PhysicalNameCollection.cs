@@ -29,12 +29,13 @@ namespace Calvarix.ConfigServer
 
         internal override void AssignIds()
         {
-            // Each physical range gets its id right after its owning physical name, so ids follow
-            // the nesting order.
+            // Each physical range, then each nested physical name, gets its id right after its
+            // owning physical name, so ids follow the nesting order.
             foreach (var physicalName in InnerDictionary.Values)
             {
                 physicalName.AssignId();
                 physicalName.PhysicalRanges.AssignIds();
+                physicalName.PhysicalNames.AssignIds();
             }
         }
     }

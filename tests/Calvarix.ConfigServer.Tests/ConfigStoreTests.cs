@@ -35,6 +35,7 @@ namespace Calvarix.ConfigServer.Tests
             ConfigStore.ProcessDefaultLocation = path;
             Sample.Build().Save(ConfigStoreLocation.ProcessDefault);
             ConfigStore.Validate(path);
+            Assert.DoesNotContain("<CalvarixPhysicalName>", File.ReadAllText(path));
             foreach (ConfigStore loaded in new[] { ConfigStore.Load(path), ConfigStore.Load(ConfigStoreLocation.ProcessDefault), ConfigStore.LoadWithoutValidation(path) })
             {
                 Assert.Equal(path, loaded.ActualLocation);
@@ -94,6 +95,8 @@ namespace Calvarix.ConfigServer.Tests
             Assert.Null(store.GetDriverSession("MyFgen"));
             Assert.Null(store.GetDriverSession("FgenSession"));
             Assert.Null(store.GetSession("Unknown"));
+            store.Add(new LogicalName("Unbound"));
+            Assert.Null(store.GetDriverSession("Unbound"));
         }
 
         [Fact]
@@ -127,6 +130,7 @@ namespace Calvarix.ConfigServer.Tests
             ConfigStore store = Sample.Build();
             DriverSession dmm = store.DriverSessions["DmmSession"];
             Assert.Throws<InvalidOperationException>(() => store.DriverSessions.Remove("DmmSession"));
+            Assert.Throws<InvalidOperationException>(() => store.DriverSessions.Clear());
             Assert.Throws<InvalidOperationException>(() => store.Sessions.Remove("FgenSession"));
             Assert.Throws<InvalidOperationException>(() => store.HardwareAssets.Remove("Asset"));
             Assert.Throws<InvalidOperationException>(() => store.PublishedApis.Remove(CalvarixPublishedApiName.CalvarixDmm, CalvarixPublishedApiType.CalvarixNet, 1, 0));
@@ -138,6 +142,11 @@ namespace Calvarix.ConfigServer.Tests
             Assert.True(store.Sessions.Remove("DmmSession"));
             Assert.False(store.DriverSessions.ContainsKey("DmmSession"));
             Assert.True(store.HardwareAssets.Remove("Asset"));
+
+            store = Sample.Build();
+            store.LogicalNames.Clear();
+            store.DriverSessions.Clear();
+            Assert.False(store.Sessions.ContainsKey("DmmSession"));
         }
 
         [Fact]
