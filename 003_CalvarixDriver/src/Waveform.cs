@@ -414,13 +414,13 @@ namespace Calvarix.Driver
 
             // Integer data is not touched: only the stored gain and offset are combined, so
             // GetScaled applies the change and no clipping can occur here. For example Scale 2,
-            // Offset 1 with multiplier 3, offset 4 becomes Scale 6, Offset 5.
+            // Offset 1 with multiplier 3, offset 4 becomes Scale 6, Offset 1*3 + 4 = 7.
             if (typeof(T) == typeof(byte) || typeof(T) == typeof(sbyte) || 
                 typeof(T) == typeof(short) || typeof(T) == typeof(int) || 
                 typeof(T) == typeof(long))
             {
                 Scale *= multiplier;
-                Offset += offset;
+                Offset = Offset * multiplier + offset;
             }
             else if (typeof(T) == typeof(float))
             {
@@ -619,14 +619,14 @@ namespace Calvarix.Driver
 
         /// <summary>
         /// Checks the count against capacity before any timing is stored, so a rejected call leaves
-        /// the waveform unchanged. The check ignores FirstValidPoint, unlike the ValidPointCount
-        /// setter.
+        /// the waveform unchanged. Like the ValidPointCount setter, the bound counts from
+        /// FirstValidPoint.
         /// </summary>
         private void ConfigureWithValidPointCount(PrecisionTimeSpan startTime, PrecisionTimeSpan intervalPerPoint, PrecisionDateTime triggerTime, long validPointCount)
         {
             if (validPointCount < 0)
                 throw new ArgumentOutOfRangeException("validPointCount", Errors.ValidPointCountCannotBeNegative);
-            if (validPointCount > _capacity)
+            if (validPointCount > _capacity - _firstValidPoint)
                 throw new ValidPointCountExceedsCapacityException(validPointCount.ToString(CultureInfo.CurrentCulture), _capacity.ToString(CultureInfo.CurrentCulture));
 
             Configure(startTime, intervalPerPoint, triggerTime);

@@ -83,12 +83,13 @@ namespace Calvarix.Driver.Tests
             w.Offset = 1;
             Assert.Equal(new[] { 21.0, -5.0 }, w.GetScaled(0, 2));
             Assert.Equal(0, w.ScaleData(3, 4));
-            Assert.Equal((6.0, 5.0), (w.Scale, w.Offset));
+            Assert.Equal((6.0, 7.0), (w.Scale, w.Offset));
+            Assert.Equal(new[] { 67.0, -11.0 }, w.GetScaled(0, 2));
             Assert.Equal(new short[] { 10, -3 }, w.Data);
-            // raw' = (raw * 6 + 5 - 1) / 4, so -3 gives -3.5, rounded half up to -3.
+            // raw' = (raw * 6 + 7 - 1) / 4, so 10 gives 16.5, rounded half up to 17.
             Assert.Equal(0, w.RescaleData(4, 1));
-            Assert.Equal(new short[] { 16, -3 }, w.Data);
-            Assert.Equal((4.0, 1.0, 65.0), (w.Scale, w.Offset, w.GetScaled(0)));
+            Assert.Equal(new short[] { 17, -3 }, w.Data);
+            Assert.Equal((4.0, 1.0, 69.0), (w.Scale, w.Offset, w.GetScaled(0)));
         }
 
         [Fact]

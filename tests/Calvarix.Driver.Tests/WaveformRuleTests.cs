@@ -33,7 +33,7 @@ namespace Calvarix.Driver.Tests
             w.FirstValidPoint = 1;
             Assert.Throws<ValidPointCountExceedsCapacityException>(() => w.ValidPointCount = 4);
             Assert.Throws<ArgumentOutOfRangeException>(() => w.Configure(S(2), S(0.5), -1));
-            Assert.Throws<ValidPointCountExceedsCapacityException>(() => w.Configure(S(2), S(0.5), 5));
+            Assert.Throws<ValidPointCountExceedsCapacityException>(() => w.Configure(S(2), S(0.5), 4));
             Assert.Equal((1.0, 0L), (w.IntervalPerPoint.TotalSeconds, w.ValidPointCount));
         }
 
