@@ -557,8 +557,8 @@ namespace Calvarix.Visa
         {
             try
             {
-                // Unlike ParseFunc, a null result counts as success here.
-                result = srm.Parse(resourceName);
+                // As in ParseFunc, a null result counts as a failure.
+                result = ParseFunc(srm, resourceName);
                 return true;
             }
             catch (Exception)

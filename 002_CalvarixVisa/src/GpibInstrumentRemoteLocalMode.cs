@@ -12,8 +12,8 @@ namespace Calvarix.Visa
         /// <summary>Specifies to address this device with the REN line asserted.</summary>
         AddressDeviceAssertRen = 3,
         /// <summary>Specifies to address this device and set its remote programming enable.</summary>
-        AddressDeviceSendLocalLockout = 4,
+        AddressDeviceSendLocalLockout = 5,
         /// <summary>Specifies to set this device to local without changing the remote enable line.</summary>
-        GoToLocal = 5
+        GoToLocal = 6
     }
 }

@@ -8,6 +8,6 @@ namespace Calvarix.Visa
         /// <summary>Specifies to assert the REN line.</summary>
         AssertRen = 1,
         /// <summary>Specifies to puts device in local lockout state.</summary>
-        LocalLockoutAssertRen = 2
+        LocalLockoutAssertRen = 4
     }
 }

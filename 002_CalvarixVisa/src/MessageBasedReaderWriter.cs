@@ -790,7 +790,7 @@ namespace Calvarix.Visa
                         index += amountCopied;
                         count -= amountCopied;
                     }
-                    using (new SendEndManager(Session, !flush)) // Turn off Send End if we're not flushing
+                    using (new SendEndManager(Session, true)) // More data of this message follows
                     {
                         Session.RawIO.Write(WriteBuffer, 0, WritePosition);
                         WritePosition = 0;

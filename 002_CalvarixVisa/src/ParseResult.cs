@@ -111,10 +111,9 @@ namespace Calvarix.Visa
 
         public override int GetHashCode()
         {
-            // Equality ignores case but this hash does not, so "GPIB0::1::INSTR" and
-            // "gpib0::1::instr" compare equal yet can hash differently in a dictionary. A null
-            // expanded name throws NullReferenceException here.
-            return this.ExpandedUnaliasedName.GetHashCode();
+            // The hash ignores case as equality does, so "GPIB0::1::INSTR" and "gpib0::1::instr"
+            // hash alike. A null expanded name throws ArgumentNullException here.
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.ExpandedUnaliasedName);
         }
 
         #endregion IEquatable implementations

@@ -202,6 +202,8 @@ public class FormattedReadTests
         io.WriteBufferSize = 4;
         io.Write("abcdefghij");
         Assert.Equal("abcdefghij", Sent(session));
+        io.WriteLine("abcd");
+        Assert.Equal("abcd\n|", Sent(session));
         io.Write("ab");
         io.WriteBufferSize = 8;
         io.Write("xyz"); io.DiscardBuffers(); io.FlushWrite(true);

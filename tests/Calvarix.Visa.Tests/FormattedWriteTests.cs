@@ -117,8 +117,9 @@ public class FormattedWriteTests
         io.Printf("V%s", new Point { X = 3, Y = 4 });
         io.Printf("%d,%-4s|%05.1f,%x,%c,%,s;", 42, "ab", 2.26, 255, 'Z', new[] { new Point { X = 1, Y = -2 }, new Point() });
         io.Printf("%,3d;%,*hd;%Qs;", new[] { 1, 2, 3 }, 2, new short[] { -1, 7, 9 }, "q");
+        io.Printf("%lb", 1, -2);
         io.PrintfAndFlush("%@3e%%", 1500.0);
-        Assert.Equal("V(3;4)42,ab  |002.3,ff,Z,(1;-2),(0;0);1,2,3;-1,7;\"q\";1.500000e+003%|", Sent(session));
+        Assert.Equal("V(3;4)42,ab  |002.3,ff,Z,(1;-2),(0;0);1,2,3;-1,7;\"q\";#18\0\0\0\x01\xFF\xFF\xFF\u00FE1.500000e+003%|", Sent(session));
 
         int[] values = { 10, 20, 30 };
         double[] reals = { 0.5 };

@@ -1,5 +1,7 @@
+using System.Reflection;
 using System.Runtime.Loader;
 using Calvarix.Visa.ConflictManager;
+using Calvarix.Visa.Internal;
 using Calvarix.Visa.FormattedIO;
 using static Calvarix.Visa.Tests.Loopback;
 using CM = Calvarix.Visa.ConflictManager.ConflictManager;
@@ -84,6 +86,7 @@ public sealed class GlobalResourceManagerTests : IDisposable
         ParseResult result = GlobalResourceManager.Parse("tcpip0::host::5025::socket");
         Assert.Equal((HardwareInterfaceType.Tcp, 0, "SOCKET", "tcpip0::host::5025::socket", "TCPIP0::host::5025::SOCKET"),
             (result.InterfaceType, result.InterfaceNumber, result.ResourceClass, result.OriginalResourceName, result.ExpandedUnaliasedName));
+        Assert.Single(new HashSet<ParseResult> { result, GlobalResourceManager.Parse("TCPIP0::HOST::5025::SOCKET") });
         Assert.True(GlobalResourceManager.TryParse(Serial, out result));
         Assert.Equal((HardwareInterfaceType.Serial, 1, "INSTR"), (result.InterfaceType, result.InterfaceNumber, result.ResourceClass));
         Assert.False(GlobalResourceManager.TryParse("no resource name", out _));
@@ -171,6 +174,31 @@ public sealed class GlobalResourceManagerTests : IDisposable
         GlobalResourceManager.Open(Gpib).Dispose();
         Assert.Equal($"{order} {order[0]} ChosenByResourceManager", Recorded());
         Assert.Equal(new[] { Gpib, Socket, Serial }, GlobalResourceManager.Find());
+    }
+
+    /// <summary>An installed implementation whose parser answers null for every name it finds.</summary>
+    public sealed class NullParsingResourceManager : IResourceManager
+    {
+        public IEnumerable<string> Find(string pattern) => new[] { Gpib };
+        public ParseResult Parse(string resourceName) => null!;
+        public IVisaSession Open(string resourceName, AccessModes accessModes, int timeoutMilliseconds, out ResourceOpenStatus openStatus) => throw new NotSupportedException();
+        public void Dispose() { }
+    }
+
+    [Fact]
+    public void AParserAnsweringNullCountsAsUnableToParse()
+    {
+        Install(Installed(A, location: typeof(NullParsingResourceManager).FullName + ", Calvarix.Visa.Tests"), Installed(B));
+        Assert.Equal(new[] { Gpib, Socket, Serial }, GlobalResourceManager.Find());
+    }
+
+    [Fact]
+    public void AVendorDependencyNoContextFindsFailsToLoad()
+    {
+        var host = new AssemblyLoadContext("host");
+        using var resolver = new VisaAssemblyResolver("LoopbackVisa", "4C42", host);
+        AssemblyLoadContext vendor = AssemblyLoadContext.GetLoadContext(host.LoadFromAssemblyName(new AssemblyName("LoopbackVisa")))!;
+        Assert.Throws<FileNotFoundException>(() => vendor.LoadFromAssemblyName(new AssemblyName("NoSuchDependency")));
     }
 
     [Fact]

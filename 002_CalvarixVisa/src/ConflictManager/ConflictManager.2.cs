@@ -370,7 +370,7 @@ namespace Calvarix.Visa.ConflictManager
         {
             CheckDisposedAndThrow();
             int count = 0;
-            NativeMethods.VISACM_GetInstalledVisaCount2((short)apiType, ref count);
+            CheckErrorAndThrow(NativeMethods.VISACM_GetInstalledVisaCount2((short)apiType, ref count));
 
             var visaImplementations = new List<VisaImplementation>();
             for (int i = 0; i < count; i++)

@@ -390,8 +390,8 @@ namespace Calvarix.Visa.ConflictManager
         {
             CheckDisposedAndThrow();
             int numInstalledVisas = 0;
-            // No matter what result, the number of visas should be set.
-            _api.GetInstalledVisaCount2((short)apiType, ref numInstalledVisas);
+            // A failing count throws, so a lookup never takes it for an empty list.
+            CheckErrorAndThrow(_api.GetInstalledVisaCount2((short)apiType, ref numInstalledVisas));
             List<VisaImplementation> visas = new();
             for (int i = 0; i < numInstalledVisas; i++)
             {
@@ -421,7 +421,7 @@ namespace Calvarix.Visa.ConflictManager
         {
             CheckDisposedAndThrow();
             int numResources = 0;
-            // Unlike the installed-implementation count, a failing resource count throws here.
+            // As for the installed-implementation count, a failing resource count throws here.
             CheckErrorAndThrow(_api.GetResourceCount2((short)apiType, ref numResources));
             List<HardwareInterface> interfaces = new();
             for (int resourceIndex = 0; resourceIndex < numResources; resourceIndex++)

@@ -14,7 +14,7 @@ namespace Calvarix.Visa.FormattedIO
     internal static class BufferUtility
     {
         /// <summary>
-        /// Only count is range-checked here, against each array's total length. Callers must keep
+        /// Only count is range-checked here, against each array's total byte length. Callers must keep
         /// srcOffset and dstOffset within the arrays themselves.
         /// </summary>
         internal static unsafe void BlockCopy<TElement>(TElement[] src, long srcOffset, TElement[] dst, long dstOffset, long count)
@@ -30,14 +30,14 @@ namespace Calvarix.Visa.FormattedIO
                 throw new ArgumentNullException("dst");
             }
 
-            if (count < 0 || count > src.LongLength)
+            if (count < 0 || count > Buffer.ByteLength(src))
             {
-                throw new ArgumentOutOfRangeException("count", string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, src.LongLength));
+                throw new ArgumentOutOfRangeException("count", string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, (long)Buffer.ByteLength(src)));
             }
 
-            if (count > dst.LongLength)
+            if (count > Buffer.ByteLength(dst))
             {
-                throw new ArgumentOutOfRangeException("count", string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, dst.LongLength));
+                throw new ArgumentOutOfRangeException("count", string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, (long)Buffer.ByteLength(dst)));
             }
 
             // An empty copy returns before either array is pinned.

@@ -18,17 +18,17 @@ internal static class BufferUtility
     /// <param name="dstOffset">The zero-based byte offset into dst.</param>
     /// <param name="count">The number of bytes to copy.</param>
     /// <exception cref="ArgumentNullException">src is null or dst is null.</exception>
-    /// <exception cref="ArgumentOutOfRangeException">count  is less than 0 or greater than the length of src,or count is  greater than the length of dst.</exception>
+    /// <exception cref="ArgumentOutOfRangeException">count  is less than 0 or greater than the byte length of src,or count is  greater than the byte length of dst.</exception>
     internal static void BlockCopy<TElement>(TElement[] src, long srcOffset, TElement[] dst, long dstOffset, long count) where TElement : struct
     {
         if (src == null)
             throw new ArgumentNullException(nameof(src));
         if (dst == null)
             throw new ArgumentNullException(nameof(dst));
-        if ((count < 0) || (count > src.Length))
-            throw new ArgumentOutOfRangeException(nameof(count), string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, (long)src.Length));
-        if (count > dst.Length)
-            throw new ArgumentOutOfRangeException(nameof(count), string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, (long)dst.Length));
+        if ((count < 0) || (count > Buffer.ByteLength(src)))
+            throw new ArgumentOutOfRangeException(nameof(count), string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, (long)Buffer.ByteLength(src)));
+        if (count > Buffer.ByteLength(dst))
+            throw new ArgumentOutOfRangeException(nameof(count), string.Format(CultureInfo.CurrentCulture, Resources.ArrayCountOutOfRange, count, (long)Buffer.ByteLength(dst)));
         // Returns before any PinnedArray is created, so empty arrays and zero counts never reach
         // the pointer code.
         if ((count == 0) || (src.Length == 0) || (dst.Length == 0))

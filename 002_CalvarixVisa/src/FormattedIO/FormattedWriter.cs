@@ -221,11 +221,12 @@ namespace Calvarix.Visa.FormattedIO
 				{
 					char ch = token.Text[pos];
 
-					// A '%' is dropped when the previous character is also '%', so the literal
-					// "a%%b" prints "a%b". The second argument to Write is true only for a newline
+					// The second '%' of each pair is dropped, so the literal "a%%b" prints "a%b" and
+					// "%%%%" prints "%%". The second argument to Write is true only for a newline
 					// character.
-					if (ch != '%' || pos == 0 || token.Text[pos - 1] != '%')
-						writer.Write(ch, (ch == '\n'));
+					writer.Write(ch, (ch == '\n'));
+					if (ch == '%' && pos + 1 < token.Text.Length && token.Text[pos + 1] == '%')
+						++pos;
 				}
 			}
 		}
@@ -504,9 +505,10 @@ namespace Calvarix.Visa.FormattedIO
 			else
 				data.Append(Convert.ToString(intValue, radix)); // number as text
 
-			// Precision is the minimum digit count, excluding the prefix. For 42 with precision 5,
-			// the field "42" is shorter, so three zeros are inserted and the result is "00042".
-			if (precision != -2 && precision > (data.Length - loc - prefix488.Length))
+			// Precision is the minimum digit count, excluding the prefix and a minus sign. For 42
+			// with precision 5, the field "42" is shorter, so three zeros are inserted and the
+			// result is "00042".
+			if (precision != -2 && precision > (data.Length - loc - prefix488.Length - (data[loc] == '-' ? 1 : 0)))
 			{
 				if (prefix488.Length > 0)
 				{
@@ -879,7 +881,8 @@ namespace Calvarix.Visa.FormattedIO
 		}
 		/// <summary>
 		/// Object arrays are not pinned, so each boxed element is read into a local, swapped in
-		/// place there if requested, and written from that local's address.
+		/// place there if requested, and written from that local's address. A signed integer is
+		/// taken as the unsigned type of its width.
 		/// </summary>
 		private unsafe static void PrintRawBinaryFromObjectArray(IBufferedWriter writer, ArrayArg input, Type elementType, bool swapBytes, int argIndex)
 		{
@@ -892,7 +895,7 @@ namespace Calvarix.Visa.FormattedIO
 						{
 							for (int i = 0; i < input.Length; ++i)
 							{
-								byte d = input.GetElement<byte>(i);
+								byte d = input.GetElement<object>(i) is sbyte s ? unchecked((byte)s) : input.GetElement<byte>(i);
 								writer.Write(&d, 0, 1, false);
 							}
 							break;
@@ -902,7 +905,7 @@ namespace Calvarix.Visa.FormattedIO
 						{
 							for (int i = 0; i < input.Length; ++i)
 							{
-								ushort v = input.GetElement<ushort>(i);
+								ushort v = input.GetElement<object>(i) is short s ? unchecked((ushort)s) : input.GetElement<ushort>(i);
 								if (swapBytes)
 									ByteUtility.SwapTwoBytes(&v);
 								writer.Write((byte*)&v, 0, sizeof(ushort), false);
@@ -914,7 +917,7 @@ namespace Calvarix.Visa.FormattedIO
 						{
 							for (int i = 0; i < input.Length; ++i)
 							{
-								uint v = input.GetElement<uint>(i);
+								uint v = input.GetElement<object>(i) is int s ? unchecked((uint)s) : input.GetElement<uint>(i);
 								if (swapBytes)
 									ByteUtility.SwapFourBytes(&v);
 								writer.Write((byte*)&v, 0, sizeof(uint), false);
@@ -926,7 +929,7 @@ namespace Calvarix.Visa.FormattedIO
 						{
 							for (int i = 0; i < input.Length; ++i)
 							{
-								ulong v = input.GetElement<ulong>(i);
+								ulong v = input.GetElement<object>(i) is long s ? unchecked((ulong)s) : input.GetElement<ulong>(i);
 								if (swapBytes)
 									ByteUtility.SwapEightBytes(&v);
 								writer.Write((byte*)&v, 0, sizeof(ulong), false);
@@ -964,10 +967,17 @@ namespace Calvarix.Visa.FormattedIO
 		/// Reads straight from ArrayPointer, which points either into a pinned primitive array or
 		/// into caller memory. Without swapping, the whole region goes out in one write of Length
 		/// times the element size. With swapping, each element is copied to a local first, so the
-		/// source memory is never modified.
+		/// source memory is never modified. An object array has no ArrayPointer and is written
+		/// element by element instead.
 		/// </summary>
 		private unsafe static void PrintRawBinary(IBufferedWriter writer, ArrayArg input, Type elementType, bool swapBytes, int argIndex)
 		{
+			if (input.IsObjectArray)
+			{
+				PrintRawBinaryFromObjectArray(writer, input, elementType, swapBytes, argIndex);
+				return;
+			}
+
 			lock (writer.SyncRoot)
 			{
 				switch (Type.GetTypeCode(elementType))

@@ -183,10 +183,11 @@ namespace Calvarix.Visa.FormattedIO
                 lock (SyncRoot)
                 {
                     // The array is swapped under the lock, so a concurrent read never sees half a
-                    // swap; Position is left unchanged.
+                    // swap; Position is kept within the new length.
                     var localBuffer = Buffer;
                     ArrayUtility.Resize(ref localBuffer, value);
                     Buffer = localBuffer;
+                    Position = Math.Min(Position, value);
                 }
             }
         }

@@ -178,7 +178,7 @@ namespace Calvarix.Visa.FormattedIO
             }
          }
 
-         // Changes the length of the data being served. Position is left unchanged.
+         // Changes the length of the data being served. Position is kept within the new length.
          set
          {
             lock (SyncRoot)
@@ -186,6 +186,7 @@ namespace Calvarix.Visa.FormattedIO
                var temp = Buffer;
                ArrayUtility.Resize(ref temp, value);
                Buffer = temp;
+               Position = Math.Min(Position, value);
             }
          }
       }

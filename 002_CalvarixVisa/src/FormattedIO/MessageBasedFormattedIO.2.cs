@@ -346,8 +346,7 @@ namespace Calvarix.Visa.FormattedIO
             }
             set
             {
-                // The setter assigns the reader/writer's WriteBufferSize property.
-                ReaderWriter.WriteBufferSize = value;
+                ReaderWriter.ReadBufferSize = value;
             }
         }
 
@@ -2084,9 +2083,8 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfByte(byte[] data, long index, long count)
         {
-            // Only the start index is checked. count is passed to ScanfArray unchecked against the
-            // array's remaining length.
-            ValidateArrayParametersForRead(data, index);
+            // Checks that index and count fit the array before anything is read.
+            ValidateArrayParametersForRead(data, index, count);
             fixed (byte* pData = data)
             {
                 // Returns how many elements were actually parsed, which can be fewer than count if
@@ -2117,7 +2115,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfSByte(sbyte[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (sbyte* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2146,7 +2144,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfInt16(short[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (short* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2175,7 +2173,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfUInt16(ushort[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (ushort* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2204,7 +2202,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfInt32(int[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (int* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2233,7 +2231,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfUInt32(uint[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (uint* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2262,7 +2260,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfInt64(long[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (long* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2291,7 +2289,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfUInt64(ulong[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (ulong* pData = data)
             {
                 long retVal = ScanfArray("%,#d", pData + index, count);
@@ -2322,7 +2320,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfSingle(float[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (float* pData = data)
             {
                 long retVal = ScanfArray("%,#g", pData + index, count);
@@ -2351,7 +2349,7 @@ namespace Calvarix.Visa.FormattedIO
         /// <returns>The number of elements which were read.</returns>
         public unsafe long ReadListOfDouble(double[] data, long index, long count)
         {
-            ValidateArrayParametersForRead(data, index);
+            ValidateArrayParametersForRead(data, index, count);
             fixed (double* pData = data)
             {
                 long retVal = ScanfArray("%,#g", pData + index, count);

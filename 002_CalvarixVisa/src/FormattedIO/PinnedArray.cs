@@ -53,10 +53,12 @@ namespace Calvarix.Visa.FormattedIO
 
         void IDisposable.Dispose()
         {
-            // IsAllocated keeps a second Dispose from freeing the handle twice.
+            // IsAllocated keeps a second Dispose from freeing the handle twice. Free clears only
+            // the copy the property returns, so the stored handle is cleared as well.
             if (this.GCHandle.IsAllocated)
             {
                 this.GCHandle.Free();
+                this.GCHandle = default;
             }
         }
     }

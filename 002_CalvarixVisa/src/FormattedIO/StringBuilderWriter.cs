@@ -50,9 +50,8 @@ namespace Calvarix.Visa.FormattedIO
         {
             lock (this.SyncRoot)
             {
-                // StringBuilder.Append(byte) adds the decimal text of the value, so 65 appends
-                // "65" and not "A".
-                this.Buffer.Append(value);
+                // Appended as a character, as the pointer overload does, so 65 appends "A".
+                this.Buffer.Append((char)value);
             }
         }
 

@@ -133,8 +133,9 @@ internal sealed class VisaAssemblyLocator
     private static string? GetApplicationLocalVendorAssembliesDirectory()
     {
         string? appDirectory = Path.GetDirectoryName(Assembly.GetEntryAssembly()?.Location ?? string.Empty);
-        // The caller checks whether this folder exists before using it.
-        return Path.Combine(appDirectory!, "VisaVendorAssemblies");
+        // The caller checks whether this folder exists before using it. An entry assembly with no
+        // location (or none at all) has no such folder.
+        return appDirectory == null ? null : Path.Combine(appDirectory, "VisaVendorAssemblies");
     }
 
     // gets the VISA InstallPath from the Windows Registry or default install location.
@@ -187,7 +188,7 @@ internal sealed class VisaAssemblyLocator
         }
 
         // if all else fails, check the app-local user-specified location
-        string appLocalDir = GetApplicationLocalVendorAssembliesDirectory();
+        string? appLocalDir = GetApplicationLocalVendorAssembliesDirectory();
         return Directory.Exists(appLocalDir) ? appLocalDir : null;
     }
 

@@ -95,8 +95,10 @@ internal sealed class VisaAssemblyResolver : IDisposable
         if (_visaLoadContext != null)
         {
             // Reached only after the vendor context exists. The request is handed to that
-            // context's name-based load.
-            return _visaLoadContext.LoadFromAssemblyName(name);
+            // context's name-based load, unless it is that context's own failed lookup: its folder
+            // and the default context were already searched, and asking it again would come back
+            // here without end.
+            return context == _visaLoadContext ? null : _visaLoadContext.LoadFromAssemblyName(name);
         }
 
         // We have to do another assembly resolution, since we can't be sure what version of the VISA vendor assembly we're going to load
