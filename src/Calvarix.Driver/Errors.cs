@@ -6,7 +6,7 @@ namespace Calvarix.Driver
     internal static class Errors
     {
         internal const string FirstValidPointMustBePositive = "FirstValidPoint cannot be negative.";
-        internal const string FirstValuePointMustBeLessThanCapacity = "FirstValidPoint must be less than Capacity.";
+        internal const string FirstValidPointMustBeLessThanCapacity = "FirstValidPoint must be less than Capacity.";
         internal const string IntervalPerPointCannotBeZero = "IntervalPerPoint cannot be zero.";
         internal const string MultiplierCannotBeNanOrInf = "The multiplier cannot be NaN or infinity.";
         internal const string NoArrayLargerThan2GBError = "The waveform array cannot be larger than 2 GB.";

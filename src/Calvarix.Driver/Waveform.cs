@@ -178,7 +178,7 @@ namespace Calvarix.Driver
                         array[validPoint] = 0;
                     else
                     {
-                        newValue = ((double)array[validPoint]) * scaleConversionFactor +
+                        newValue = array[validPoint] * scaleConversionFactor +
                                     offsetConversionFactor;
                         // Values that would round above 255 are clipped and counted. Values in
                         // (255, 255.5) also store 255 but are treated as rounding, not clipping,
@@ -222,7 +222,7 @@ namespace Calvarix.Driver
                         array[validPoint] = 0;
                     else
                     {
-                        newValue = ((double)array[validPoint])* scaleConversionFactor +
+                        newValue = array[validPoint] * scaleConversionFactor +
                                     offsetConversionFactor;
                         if (double.IsPositiveInfinity(newValue) || newValue > 127.4999999999999)
                         {
@@ -262,7 +262,7 @@ namespace Calvarix.Driver
                     else
                     {
 
-                        newValue = ((double)array[validPoint]) * scaleConversionFactor +
+                        newValue = array[validPoint] * scaleConversionFactor +
                                     offsetConversionFactor;
                         if (double.IsPositiveInfinity(newValue) || newValue > 32767.4999999999999)
                         {
@@ -301,7 +301,7 @@ namespace Calvarix.Driver
                         array[validPoint] = 0;
                     else
                     {  
-                        newValue = ((double)array[validPoint])* scaleConversionFactor +
+                        newValue = array[validPoint] * scaleConversionFactor +
                                     offsetConversionFactor;
                         if (double.IsPositiveInfinity(newValue) || newValue > 2147483647.49999999999)
                         {
@@ -434,7 +434,7 @@ namespace Calvarix.Driver
                         newValue = offset;
                     else
                     {
-                        newValue = ((double)array[index])*multiplier + offset;
+                        newValue = array[index] * multiplier + offset;
                     }
 
                     if (double.IsInfinity(newValue) == true)
@@ -456,12 +456,12 @@ namespace Calvarix.Driver
                     // A finite double beyond the float range is turned into the matching infinity
                     // and counted, so the stored float is infinite rather than silently
                     // overflowing.
-                    if (double.IsFinite(newValue) && newValue < float.MinValue)  // constant -3.4028234663852886E+38
+                    if (double.IsFinite(newValue) && newValue < float.MinValue)
                     {
                         newValue = double.NegativeInfinity;
                         numberOfClips++;
                     }
-                    else if (double.IsFinite(newValue) && newValue > float.MaxValue)  // constant 3.4028234663852886E+38
+                    else if (double.IsFinite(newValue) && newValue > float.MaxValue)
                     {
                         newValue = double.PositiveInfinity;
                         numberOfClips++;
@@ -560,7 +560,7 @@ namespace Calvarix.Driver
                     {
                         // Rejects arrays over 2 GB of elements, for example more than 268,435,455
                         // doubles at 8 bytes each.
-                        if (value*_typeSizeInBytes > 0x7fffffff)
+                        if (value*_typeSizeInBytes > int.MaxValue)
                             throw new InsufficientMemoryException(Errors.NoArrayLargerThan2GBError);
                         Array.Resize(ref _data, (int)value);
                     }
@@ -748,7 +748,7 @@ namespace Calvarix.Driver
                 else if (value >= _capacity)
                 {
                     // With zero capacity every value is rejected, including 0.
-                    throw new ArgumentException(Errors.FirstValuePointMustBeLessThanCapacity);
+                    throw new ArgumentException(Errors.FirstValidPointMustBeLessThanCapacity);
                 }
                 else
                 {
