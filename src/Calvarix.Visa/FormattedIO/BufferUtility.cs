@@ -62,7 +62,7 @@ internal static class BufferUtility
         ulong* dstWords = (ulong*)pDst;
         // The 8-byte reads and writes may be unaligned, since the offsets can be any value.
         for (long index = 0; index < wordCount; ++index)
-            *(long*)((byte*)dstWords + index * 8L) = *(long*)((byte*)srcWords + index * 8L);
+            dstWords[index] = srcWords[index];
         long bytesCopied = wordCount * 8L;
         count -= bytesCopied;
         pSrc += bytesCopied;

@@ -9,7 +9,7 @@ using System.Globalization;
 
 namespace Calvarix.Visa.FormattedIO;
 
-/// <summary>Provides utility functions for buffers.</summary>
+/// <summary>Provides byte-size and byte-order swapping helpers for numeric data.</summary>
 internal static class ByteUtility
 {
     /// <summary>Specifies the byte size of the specified numeric element.</summary>

@@ -246,66 +246,66 @@ namespace Calvarix.Visa.FormattedIO
 
 			// The argIndex must be valid so we can generate a meaningful error message in case
 			// GetArg returns null.
-			object obj = GetArg<object>(args, ref argIndex);
+			object value = GetArg<object>(args, ref argIndex);
 			// GetArg has already advanced the cursor, so argIndex - 1 is the zero-based position
 			// of the null argument.
-			if (obj == null)
+			if (value == null)
 				throw new ArgumentNullException(string.Format(CultureInfo.CurrentCulture, Resources.NullInputArgumentName, argIndex - 1));
 
-			Type objType = obj.GetType();
+			Type valueType = value.GetType();
 
 			// Each case builds a formatter from two converters, one to long for integer specifiers
 			// and one to double for float specifiers; only the one the specifier needs is ever
 			// called. Decimal, Boolean, Char, String and other type codes without a case end in
 			// FormatException.
-			switch (Type.GetTypeCode(objType))
+			switch (Type.GetTypeCode(valueType))
 			{
 				case TypeCode.Byte:
 					GetNumericFormatter<byte>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (byte)obj);
+						v => v).Invoke(data, (byte)value);
 					break;
 
 				case TypeCode.SByte:
 					GetNumericFormatter<sbyte>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (sbyte)obj);
+						v => v).Invoke(data, (sbyte)value);
 					break;
 
 				case TypeCode.Int16:
 					GetNumericFormatter<short>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (short)obj);
+						v => v).Invoke(data, (short)value);
 					break;
 
 				case TypeCode.UInt16:
 					GetNumericFormatter<ushort>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (ushort)obj);
+						v => v).Invoke(data, (ushort)value);
 					break;
 
 				case TypeCode.Int32:
 					GetNumericFormatter<int>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (int)obj);
+						v => v).Invoke(data, (int)value);
 					break;
 
 				case TypeCode.UInt32:
 					GetNumericFormatter<uint>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (uint)obj);
+						v => v).Invoke(data, (uint)value);
 					break;
 
 				case TypeCode.Int64:
 					GetNumericFormatter<long>(token, width, precision,
 						v => v,
-						v => v).Invoke(data, (long)obj);
+						v => v).Invoke(data, (long)value);
 					break;
 
 				case TypeCode.UInt64:
 					GetNumericFormatter<ulong>(token, width, precision,
 						v => (long)v,
-						v => v).Invoke(data, (ulong)obj);
+						v => v).Invoke(data, (ulong)value);
 					break;
 
 				// With an integer specifier, float and double go through a (long) cast, which
@@ -313,23 +313,23 @@ namespace Calvarix.Visa.FormattedIO
 				case TypeCode.Single:
 					GetNumericFormatter<float>(token, width, precision,
 						v => (long)v,
-						v => v).Invoke(data, (float)obj);
+						v => v).Invoke(data, (float)value);
 					break;
 
 				case TypeCode.Double:
 					GetNumericFormatter<double>(token, width, precision,
 						v => (long)v,
-						v => v).Invoke(data, (double)obj);
+						v => v).Invoke(data, (double)value);
 					break;
 
 				case TypeCode.Object:
 					GetNumericFormatter<object>(token, width, precision,
 						v => System.Convert.ToInt64(v, CultureInfo.InvariantCulture),
-						v => System.Convert.ToDouble(v, CultureInfo.InvariantCulture)).Invoke(data, obj);
+						v => System.Convert.ToDouble(v, CultureInfo.InvariantCulture)).Invoke(data, value);
 					break;
 
 				default:
-					throw new FormatException(string.Format(CultureInfo.CurrentCulture, Resources.FormatStringTypeMismatch, argIndex, objType.Name));
+					throw new FormatException(string.Format(CultureInfo.CurrentCulture, Resources.FormatStringTypeMismatch, argIndex, valueType.Name));
 			}
 
 			writer.Write(data.ToString(), false);
@@ -508,7 +508,7 @@ namespace Calvarix.Visa.FormattedIO
 			// Precision is the minimum digit count, excluding the prefix and a minus sign. For 42
 			// with precision 5, the field "42" is shorter, so three zeros are inserted and the
 			// result is "00042".
-			if (precision != -2 && precision > (data.Length - loc - prefix488.Length - (data[loc] == '-' ? 1 : 0)))
+			if (precision != FormatStringToken.UnspecifiedFieldValue && precision > (data.Length - loc - prefix488.Length - (data[loc] == '-' ? 1 : 0)))
 			{
 				if (prefix488.Length > 0)
 				{
@@ -540,7 +540,7 @@ namespace Calvarix.Visa.FormattedIO
 
 			// Width covers the whole field, including any prefix and sign. Left justification
 			// always pads on the right with spaces, even when zero padding was requested.
-			if (width != -2 && width > (data.Length - loc))
+			if (width != FormatStringToken.UnspecifiedFieldValue && width > (data.Length - loc))
 			{
 				if (alignment == PrintfAlignment.LeftJustified)
 					StringBuilderUtility.Append(data, ' ', (width - (data.Length - loc)));
@@ -576,7 +576,7 @@ namespace Calvarix.Visa.FormattedIO
 		/// </summary>
 		private static string GetFloatFormat(char typeCode, long precision)
 		{
-			precision = (precision == -2) ? 6 : precision;
+			precision = (precision == FormatStringToken.UnspecifiedFieldValue) ? 6 : precision;
 			return "{0:" + typeCode + precision + "}";
 		}
 		private delegate double NumberToDoubleConverter<T>(T value);
@@ -596,7 +596,7 @@ namespace Calvarix.Visa.FormattedIO
 			if (forceSign && doubleValue >= 0)
 				data.Insert(loc, '+');
 
-			if (width != -2 && width > (data.Length - loc))
+			if (width != FormatStringToken.UnspecifiedFieldValue && width > (data.Length - loc))
 			{
 				if (alignment == PrintfAlignment.LeftJustified)
 					StringBuilderUtility.Append(data, ' ', (width - (data.Length - loc)));
@@ -726,7 +726,7 @@ namespace Calvarix.Visa.FormattedIO
 		private static void PrintString(StringBuilder data, PrintfAlignment alignment, PrintfQuoteHandling quoteHandling, long width, long precision, string value)
 		{
 			int loc = data.Length;
-			if (precision != -2 && precision < value.Length)
+			if (precision != FormatStringToken.UnspecifiedFieldValue && precision < value.Length)
 				data.Append(value.Substring(0, checked((int)precision)));
 			else
 				data.Append(value);
@@ -742,7 +742,7 @@ namespace Calvarix.Visa.FormattedIO
 				data.Append('"');
 			}
 
-			if (width != -2 && width > (data.Length - loc))
+			if (width != FormatStringToken.UnspecifiedFieldValue && width > (data.Length - loc))
 			{
 				if (alignment == PrintfAlignment.LeftJustified)
 					StringBuilderUtility.Append(data, ' ', (width - (data.Length - loc)));
@@ -780,7 +780,7 @@ namespace Calvarix.Visa.FormattedIO
 					writer.Write(dataLengthText.Length.ToString(CultureInfo.InvariantCulture), false);
 
 					// Then, convert the length of the data block to a decimal text string for example, '12'.
-					writer.Write(dataLengthText.ToString(CultureInfo.InvariantCulture), false);
+					writer.Write(dataLengthText, false);
 
 					// Block data always has each element's bytes swapped, whatever byte order the
 					// token carries.
@@ -988,100 +988,95 @@ namespace Calvarix.Visa.FormattedIO
 							// No byte swapping needed for 8-bit data
 							// All data in raw binary array is converted to a series of bytes and serialized
 							// Format % specifer only supports 8-bit byte and 16/32/64 of bits of Int and Float
-							void* arrayHandle = input.ArrayPointer.ToPointer();
-							writer.Write((byte*)arrayHandle, 0, input.Length, false);
+							void* pArray = input.ArrayPointer.ToPointer();
+							writer.Write((byte*)pArray, 0, input.Length, false);
 							break;
 						}
 					case TypeCode.Int16:
 					case TypeCode.UInt16:
 						{
-							void* arrayHandle = input.ArrayPointer.ToPointer();
+							void* pArray = input.ArrayPointer.ToPointer();
 							if (swapBytes)
 							{
-								for (int length = 0; length < input.Length; ++length)
+								for (int i = 0; i < input.Length; ++i)
 								{
-									// Advance pointer to next array element
-									ushort data = *((ushort*)arrayHandle + length);
+									ushort data = *((ushort*)pArray + i);
 									ByteUtility.SwapTwoBytes(&data);
 									writer.Write((byte*)&data, 0, sizeof(ushort), false);
 								}
 							}
 							else
-								writer.Write((byte*)arrayHandle, 0, input.Length * sizeof(ushort), false);
+								writer.Write((byte*)pArray, 0, input.Length * sizeof(ushort), false);
 
 							break;
 						}
 					case TypeCode.Int32:
 					case TypeCode.UInt32:
 						{
-							void* arrayHandle = input.ArrayPointer.ToPointer();
+							void* pArray = input.ArrayPointer.ToPointer();
 							if (swapBytes)
 							{
 								for (int i = 0; i < input.Length; ++i)
 								{
-									// Advance pointer to next array element
-									uint data = *((uint*)arrayHandle + i);
+									uint data = *((uint*)pArray + i);
 									ByteUtility.SwapFourBytes(&data);
 									writer.Write((byte*)&data, 0, sizeof(uint), false);
 								}
 							}
 							else
-								writer.Write((byte*)arrayHandle, 0, input.Length * sizeof(uint), false);
+								writer.Write((byte*)pArray, 0, input.Length * sizeof(uint), false);
 
 							break;
 						}
 					case TypeCode.Int64:
 					case TypeCode.UInt64:
 						{
-							void* arrayHandle = input.ArrayPointer.ToPointer();
+							void* pArray = input.ArrayPointer.ToPointer();
 							if (swapBytes)
 							{
 								for (int i = 0; i < input.Length; ++i)
 								{
-									// Advance pointer to next array element
-									ulong data = (ulong)*((long*)arrayHandle + i);
+									ulong data = *((ulong*)pArray + i);
 									ByteUtility.SwapEightBytes(&data);
 									writer.Write((byte*)&data, 0, sizeof(ulong), false);
 								}
 							}
 							else
-								writer.Write((byte*)arrayHandle, 0, input.Length * sizeof(ulong), false);
+								writer.Write((byte*)pArray, 0, input.Length * sizeof(ulong), false);
 
 							break;
 						}
 					case TypeCode.Single:
 						{
-							void* arrayHandle = input.ArrayPointer.ToPointer();
+							void* pArray = input.ArrayPointer.ToPointer();
 							if (swapBytes)
 							{
 								for (int i = 0; i < input.Length; ++i)
 								{
-									// Advance pointer to next array element
-									float data = *((float*)arrayHandle + i);
+									float data = *((float*)pArray + i);
 									ByteUtility.SwapFourBytes(&data);
 									writer.Write((byte*)&data, 0, sizeof(float), false);
 								}
 							}
 							else
-								writer.Write((byte*)arrayHandle, 0, input.Length * sizeof(float), false);
+								writer.Write((byte*)pArray, 0, input.Length * sizeof(float), false);
 
 							break;
 						}
 					case TypeCode.Double:
 						{
-							void* arrayHandle = input.ArrayPointer.ToPointer();
+							void* pArray = input.ArrayPointer.ToPointer();
 							if (swapBytes)
 							{
 								for (int i = 0; i < input.Length; ++i)
 								{
-									// Advance pointer to next array element
-									double data = *((double*)arrayHandle + i);
+									double data = *((double*)pArray + i);
 									ByteUtility.SwapEightBytes(&data);
 									writer.Write((byte*)&data, 0, sizeof(double), false);
 								}
 							}
 							else
-								writer.Write((byte*)arrayHandle, 0, input.Length * sizeof(double), false);
+								writer.Write((byte*)pArray, 0, input.Length * sizeof(double), false);
 
 							break;
 						}
@@ -1110,12 +1105,12 @@ namespace Calvarix.Visa.FormattedIO
 		/// Uses the type formatter only when one is given and it reports the object's runtime type
 		/// as supported; otherwise throws ArgumentException naming that type.
 		/// </summary>
-		private static string CustomObjectToString(ITypeFormatter typeFormatter, object obj)
+		private static string CustomObjectToString(ITypeFormatter typeFormatter, object value)
 		{
-			Type type = obj.GetType();
+			Type type = value.GetType();
 
 			if (typeFormatter != null && typeFormatter.IsSupported(type))
-				return typeFormatter.ToString(obj);
+				return typeFormatter.ToString(value);
 
 			throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, Resources.UnsupportedDataType, type.FullName));
 		}
@@ -1273,7 +1268,7 @@ namespace Calvarix.Visa.FormattedIO
 			public TElement GetElement<TElement>(int index)
 			{
 				if (Array != null)
-					return (TElement)(object)Array.GetValue(index);
+					return (TElement)Array.GetValue(index);
 				else
 					throw new InvalidOperationException();
 			}

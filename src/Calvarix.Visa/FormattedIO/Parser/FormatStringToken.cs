@@ -16,7 +16,7 @@ namespace Calvarix.Visa.FormattedIO.Parser
         public const int UnspecifiedFieldValue = -2;
 
         /// <summary>
-        /// A field width value indicating that the field width was specified as an * in the format string and the program will specify the value in its call to an Calvarix.Visa.FormattedIO.IFormattedIO488 read or write method.  This value is used when FormatStringToken.Width, FormatStringToken.Precision, and FormatStringToken.Length is variable.
+        /// A field width value indicating that the field width was specified as an * in the format string and the program will specify the value in its call to an <see cref="IMessageBasedFormattedIO"/> read or write method.  This value is used when FormatStringToken.Width, FormatStringToken.Precision, and FormatStringToken.Length is variable.
         /// </summary>
         public const int VariableFieldValue = -1;
 

@@ -250,7 +250,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 				}
 				else
 				{
-					token.Width = Int32.Parse( match.Groups[ "width" ].Value, System.Globalization.CultureInfo.InvariantCulture ); ;
+					token.Width = Int32.Parse( match.Groups[ "width" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			}
 			if( match.Groups[ "precision" ].Success )
@@ -261,7 +261,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 				}
 				else
 				{
-					token.Precision = Int32.Parse( match.Groups[ "precision" ].Value, System.Globalization.CultureInfo.InvariantCulture ); ;
+					token.Precision = Int32.Parse( match.Groups[ "precision" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			}
 			if( match.Groups[ "sizeModifier" ].Success )
@@ -319,8 +319,8 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 			}
 			else
 			{
-				// Reached for a type code that neither helper lists, for example 'f' in "%f". It
-				// is absent from IsFloatTypeCode's upper-case set as well.
+				// Reached only for a type code that neither helper lists; every code the regex
+				// admits is listed, so this guards tokens built elsewhere.
 				throw new FormatException( String.Format( System.Globalization.CultureInfo.CurrentCulture, FormatStringParserErrors.UnrecognizedFormatSpecifierTypeCode, token.TypeCode ) );
 			}
 
@@ -467,7 +467,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 				}
 				else
 				{
-					token.Width = Int32.Parse( match.Groups[ "width" ].Value, System.Globalization.CultureInfo.InvariantCulture ); ;
+					token.Width = Int32.Parse( match.Groups[ "width" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			}
 			if( match.Groups[ "precision" ].Success )
@@ -478,7 +478,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 				}
 				else
 				{
-					token.Precision = Int32.Parse( match.Groups[ "precision" ].Value, System.Globalization.CultureInfo.InvariantCulture ); ;
+					token.Precision = Int32.Parse( match.Groups[ "precision" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			}
 
@@ -526,7 +526,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 				}
 				else
 				{
-					token.Width = Int32.Parse( match.Groups[ "width" ].Value, System.Globalization.CultureInfo.InvariantCulture ); ;
+					token.Width = Int32.Parse( match.Groups[ "width" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			}
 			if( match.Groups[ "precision" ].Success )
@@ -537,7 +537,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Printf
 				}
 				else
 				{
-					token.Precision = Int32.Parse( match.Groups[ "precision" ].Value, System.Globalization.CultureInfo.InvariantCulture ); ;
+					token.Precision = Int32.Parse( match.Groups[ "precision" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			}
 			// 'q' requests single quotes and 'Q' double quotes. Without either, QuoteHandling

@@ -84,7 +84,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		#region	Static Methods
 
 		/// <summary>
-		/// Parses a specific printf format specifier.
+		/// Parses a specific scanf format specifier.
 		/// </summary>
 		/// <param name="specifier">The format specifier to be parsed.</param>
 		/// <returns>A <see cref="ScanfToken"/> class that represents the parsed specifier.</returns>
@@ -200,7 +200,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["length"].Value == "#")
 				{
-					token.Length = -1;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -253,7 +253,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["width"].Value == "#")
 				{
-					token.Width = -1;
+					token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -342,7 +342,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["length"].Value == "#")
 				{
-					token.Length = -1;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -397,7 +397,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
             {
                 if (match.Groups["length"].Value == "#")
                 {
-                    token.Length = -1;
+                    token.Length = FormatStringToken.VariableFieldValue;
                 }
                 else
                 {
@@ -474,7 +474,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["width"].Value == "#")
 				{
-                    token.Width = -1;
+                    token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -504,7 +504,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["width"].Value == "#")
 				{
-					token.Width = -1;
+					token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -527,7 +527,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["length"].Value == "#")
 				{
-					token.Length = -1;
+					token.Length = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -550,7 +550,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 			{
 				if (match.Groups["width"].Value == "#")
 				{
-					token.Width = -1;
+					token.Width = FormatStringToken.VariableFieldValue;
 				}
 				else
 				{
@@ -593,8 +593,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 
 		private static bool IsIntegerTypeCode(char typeCode)
         {
-            // "F" is not in the float set, and "f" is handled there, so this test never overlaps
-            // the float check.
+            // The integer and float sets do not overlap.
             return "diouxDIOUX".IndexOf(typeCode) >= 0;
         }
 

@@ -26,7 +26,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		protected ScanfStringListToken(ScanfTokenType type, Match match) : base(type, match)
 		{
 			// -2 marks an unspecified length, so "%,s" can be rebuilt without a count.
-			this.Length = -2;
+			this.Length = FormatStringToken.UnspecifiedFieldValue;
 		}
 
 		#endregion	Constructors.
@@ -44,7 +44,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		/// </summary>
 		public bool LengthIsUnspecified
 		{
-			get { return this.Length == -2; }
+			get { return this.Length == FormatStringToken.UnspecifiedFieldValue; }
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		/// </summary>
 		public bool LengthIsVariable
 		{
-			get { return this.Length == -1; }
+			get { return this.Length == FormatStringToken.VariableFieldValue; }
 		}
 
 		#endregion	Properties.
@@ -62,9 +62,9 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		#region	ToSpecifier.
 
 		/// <summary>
-		/// Returns a string with the printf format representation of the %,s item.
+		/// Returns a string with the scanf format representation of the %,s item.
 		/// </summary>
-		/// <returns>A string with the printf format representation of the %,s item.</returns>
+		/// <returns>A string with the scanf format representation of the %,s item.</returns>
 		public override string ToSpecifier()
 		{
 			StringBuilder specifier = new StringBuilder();

@@ -44,9 +44,9 @@ namespace Calvarix.Visa.FormattedIO.Parser.Scanf
 		#region	ToSpecifier.
 
 		/// <summary>
-		/// Returns a string with the printf format representation of the %[ ]s item.
+		/// Returns a string with the scanf format representation of the %[ ]s item.
 		/// </summary>
-		/// <returns>A string with the printf format representation of the %[ ]s item.</returns>
+		/// <returns>A string with the scanf format representation of the %[ ]s item.</returns>
 		public override string ToSpecifier()
 		{
 			StringBuilder specifier = new StringBuilder();
