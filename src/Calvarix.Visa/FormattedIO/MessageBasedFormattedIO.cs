@@ -53,20 +53,20 @@ namespace Calvarix.Visa.FormattedIO
             // session object.
             Session = session;
 
-            // The interface type and resource class are read only here. The END-suppression choice
-            // made below is therefore fixed for the life of this instance.
+            // The interface type and resource class are read only here. The termination-character
+            // choice made below is therefore fixed for the life of this instance.
             HardwareInterfaceType hardwareInterfaceType = session.HardwareInterfaceType;
-            string sessionClass = session.ResourceClass;
+            string resourceClass = session.ResourceClass;
 
             // Serial or TCP/IP and resourceClass is SOCKET: use a special termination character that isn't END.
-            bool supressEnd = (hardwareInterfaceType == HardwareInterfaceType.Serial) ||
-                (hardwareInterfaceType == HardwareInterfaceType.Tcp && sessionClass == "SOCKET");
+            bool disableTerminationCharacterOnBinaryRead = (hardwareInterfaceType == HardwareInterfaceType.Serial) ||
+                (hardwareInterfaceType == HardwareInterfaceType.Tcp && resourceClass == "SOCKET");
 
-            // Worked cases: a Serial session gives supressEnd true. A Tcp session gives true only
+            // Worked cases: a Serial session gives true. A Tcp session gives true only
             // when its resource class equals "SOCKET" exactly, since C# string equality is ordinal
             // and case-sensitive. Any other interface type gives false. Both buffers start at the
             // 4096-byte defaults.
-            ReaderWriter = new MessageBasedReaderWriter(session, supressEnd, DefaultReadBufferSize, DefaultWriteBufferSize);
+            ReaderWriter = new MessageBasedReaderWriter(session, disableTerminationCharacterOnBinaryRead, DefaultReadBufferSize, DefaultWriteBufferSize);
         }
         #endregion
 
@@ -376,7 +376,7 @@ namespace Calvarix.Visa.FormattedIO
             // the buffer in the middle of the search.
             lock (ReaderWriter.SyncRoot)
             {
-                char chByte = '\0';
+                char chr = '\0';
                 bool endOfMessage;
 
                 // Reads one character per pass and drops everything before the '#'. Example: for
@@ -384,9 +384,9 @@ namespace Calvarix.Visa.FormattedIO
                 // stops on '#'.
                 do
                 {
-                    chByte = ReaderWriter.Read(out endOfMessage);
+                    chr = ReaderWriter.Read(out endOfMessage);
                 }
-                while (chByte != '#' && !endOfMessage);
+                while (chr != '#' && !endOfMessage);
 
                 // Raised whenever the message ended during the scan. That includes the case where
                 // the '#' is itself the last character of the message. The characters already
@@ -621,8 +621,8 @@ namespace Calvarix.Visa.FormattedIO
         /// </summary>
         public void WriteLine()
         {
-            // Adds a single line-feed byte. Its flag argument is true, whereas Write(string)
-            // passes false for ordinary text.
+            // Adds a single line-feed byte. Its flush argument is true, so the buffer is sent at
+            // once; Write(string) passes false for ordinary text.
             ReaderWriter.Write((byte)'\n', true);
         }
 
@@ -4722,9 +4722,9 @@ namespace Calvarix.Visa.FormattedIO
         {
             // If block is of the form #ddddddddDATADATADATARECORDED
             // there may not be a removable end character.
+            // Under any other encoding the method does nothing.
             if (BinaryEncoding == BinaryEncoding.DefiniteLengthBlockData)
             {
-                // Under any other encoding the method does nothing.
                 string output;
                 // Uses the variant that skips DiscardCachedException, because it runs as the tail
                 // of a block read that has already called it.
