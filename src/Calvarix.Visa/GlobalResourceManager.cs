@@ -18,7 +18,7 @@ namespace Calvarix.Visa
         /// </summary>
         public static Version ImplementationVersion
         {
-            get { return new Version("5.6.0.0"); }
+            get { return new Version(VersionConstants.AssemblyVersion); }
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Calvarix.Visa
         /// </summary>
         public static Version SpecificationVersion
         {
-            get { return new Version("5.5.0.0"); }
+            get { return new Version(VersionConstants.SpecificationVersion); }
         }
 
         /// <summary>
@@ -38,8 +38,6 @@ namespace Calvarix.Visa
         /// </returns>
         public static IEnumerable<string> Find()
         {
-            // "?*" is sent in place of a plain "*" to match every resource, as the inline note
-            // states.
             return Find("?*"); // Best performance when matching all resources is performed by passing "?*".
         }
 
@@ -84,7 +82,7 @@ namespace Calvarix.Visa
                         continue;
                     }
 
-                    SrmFunc<IEnumerable<string>> action = () => FindFunc(srm, pattern);
+                    Func<IEnumerable<string>> action = () => FindFunc(srm, pattern);
 
                     IEnumerable<string> resourceNames;
                     if (!TryPerform(action, out resourceNames, ref cachedException))
@@ -161,8 +159,7 @@ namespace Calvarix.Visa
             {
                 // The dictionary is disposed when this call returns, so each public Parse call
                 // creates its SRMs again.
-                ParseResult result = Parse(resourceName, srms);
-                return result;
+                return Parse(resourceName, srms);
             }
         }
 
@@ -268,7 +265,7 @@ namespace Calvarix.Visa
                 VisaImplementation chosenVisa = _conflictManager.GetChosenHandler(ApiType.DotNet, hardware, out handlerType);
                 if (chosenVisa != null)
                 {
-                    SrmFunc<IVisaSession> action = null;
+                    Func<IVisaSession> action = null;
 
                     IResourceManager chosenSrm;
                     if (TryGetOrInstantiateSRM(chosenVisa, srms, out chosenSrm))
@@ -335,7 +332,7 @@ namespace Calvarix.Visa
                         continue;
                     }
 
-                    SrmFunc<IVisaSession> action = () => OpenFunc(srm, resourceName, accessModes, timeoutMilliseconds, out tempOpenStatus);
+                    Func<IVisaSession> action = () => OpenFunc(srm, resourceName, accessModes, timeoutMilliseconds, out tempOpenStatus);
 
                     IVisaSession candidateSession;
                     if (!TryPerform(action, out candidateSession, ref cachedException))
@@ -355,7 +352,7 @@ namespace Calvarix.Visa
                 // with this implementation.
                 foreach (VisaImplementation visa in eligibleVisa)
                 {
-                    SrmFunc<IVisaSession> action = null;
+                    Func<IVisaSession> action = null;
 
                     IResourceManager srm;
                     if (TryGetOrInstantiateSRM(visa, srms, out srm))
@@ -407,13 +404,11 @@ namespace Calvarix.Visa
             }   
         }
 
-        private delegate T SrmFunc<T>();
-
         /// <summary>
         /// Only the first failure is kept, so the final error reflects the highest-priority attempt
         /// rather than the last one.
         /// </summary>
-        private static bool TryPerform<T>(SrmFunc<T> action, out T result, ref Exception cachedException)
+        private static bool TryPerform<T>(Func<T> action, out T result, ref Exception cachedException)
         {
             try
             {
@@ -519,7 +514,7 @@ namespace Calvarix.Visa
                     continue;
                 }
 
-                SrmFunc<ParseResult> action = () => ParseFunc(srm, resourceName);
+                Func<ParseResult> action = () => ParseFunc(srm, resourceName);
 
                 ParseResult result;
                 if (!TryPerform(action, out result, ref cachedException))
@@ -613,8 +608,7 @@ namespace Calvarix.Visa
         }
 
         /// <summary>
-        /// One static instance is shared by all calls; nothing shown here synchronizes access to
-        /// it.
+        /// One static instance is shared by all calls; nothing synchronizes access to it.
         /// </summary>
         private static ConflictManager.ConflictManager _conflictManager = new ConflictManager.ConflictManager();
     }

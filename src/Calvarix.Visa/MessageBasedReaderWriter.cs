@@ -367,7 +367,7 @@ namespace Calvarix.Visa
                 endOfInput = EndOfInputOnLastInstrumentRead;
                 return 0;
             }
-            if (pData == (byte*)null)
+            if (pData == null)
             {
                 throw new ArgumentNullException("pData");
             }
@@ -654,11 +654,11 @@ namespace Calvarix.Visa
         /// <param name="flush">If true then the buffer will be flushed immediately.</param>
         public void Write(char value, bool flush)
         {
-            char[] returnCharArray = new char[] { value };
+            char[] chars = new char[] { value };
             // Encoding is ASCII, so characters outside ASCII are sent as the encoder's replacement
             // byte.
-            byte[] returnByteArray = Encoding.GetBytes(returnCharArray);
-            Write(returnByteArray, flush);
+            byte[] bytes = Encoding.GetBytes(chars);
+            Write(bytes, flush);
         }
 
         /// <summary>
@@ -668,8 +668,8 @@ namespace Calvarix.Visa
         /// <param name="flush">If true then the buffer will be flushed immediately.</param>
         public void Write(byte value, bool flush)
         {
-            byte[] returnByteArray = new byte[] { value };
-            Write(returnByteArray, flush);
+            byte[] bytes = new byte[] { value };
+            Write(bytes, flush);
         }
 
         /// <summary>
@@ -683,8 +683,8 @@ namespace Calvarix.Visa
             {
                 throw new ArgumentNullException("value");
             }
-            byte[] returnByteArray = Encoding.GetBytes(value);
-            Write(returnByteArray, flush);
+            byte[] bytes = Encoding.GetBytes(value);
+            Write(bytes, flush);
         }
 
         /// <summary>
@@ -753,7 +753,7 @@ namespace Calvarix.Visa
                 return;
             }
 
-            if (pData == (byte*)null)
+            if (pData == null)
             {
                 throw new ArgumentNullException("pData");
             }

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace Calvarix.Visa
 {
     /// <summary>
-    /// The exception that is thrown when a VISA error occurs. This exception contains a Description property that may contain a detailed description of the error.
+    /// The exception that is thrown when a VISA error occurs.
     /// </summary>
     [Serializable]
     public class NativeVisaException : VisaException, ISerializable

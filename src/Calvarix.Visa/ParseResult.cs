@@ -5,7 +5,7 @@ namespace Calvarix.Visa
     /// <summary>
     /// Contains the parsing results for a VISA resource name. 
     /// </summary>
-    /// <seealso cref="ResourceManager.Parse"/>
+    /// <seealso cref="IResourceManager.Parse"/>
     /// <seealso cref="GlobalResourceManager.Parse(string)"/>
     public class ParseResult : IEquatable<ParseResult>
     {
@@ -62,8 +62,7 @@ namespace Calvarix.Visa
         {
             this.OriginalResourceName = String.Empty;
             this.InterfaceType = HardwareInterfaceType.Custom;
-            // -1 marks an unset interface number, which cannot come from the public constructor's
-            // board number.
+            // -1 marks an unset interface number.
             this.InterfaceNumber = -1;
             this.ResourceClass = String.Empty;
             this.ExpandedUnaliasedName = String.Empty;

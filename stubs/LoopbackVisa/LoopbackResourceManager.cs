@@ -12,7 +12,7 @@ public sealed class LoopbackResourceManager : IResourceManager
     public const string ResourcesVariable = "LoopbackVisaResources";
 
     // Longer prefixes first, so GPIB-VXI is not read as GPIB.
-    private static readonly Regex _name = new(
+    private static readonly Regex _resourceNamePattern = new(
         @"^(?<interface>GPIB-VXI|GPIB|VXI|ASRL|PXI|TCPIP|USB)(?<number>\d*)(?<parts>(::[^:]+)*)$",
         RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
@@ -29,7 +29,7 @@ public sealed class LoopbackResourceManager : IResourceManager
 
     public ParseResult Parse(string resourceName)
     {
-        Match match = _name.Match(resourceName ?? "");
+        Match match = _resourceNamePattern.Match(resourceName ?? "");
         if (!match.Success)
             throw new VisaException($"Cannot parse the resource name {resourceName}");
 

@@ -36,7 +36,7 @@ public sealed class ConflictTableCollection
 public sealed class ConflictManagerTests : IDisposable
 {
     private static readonly Guid A = Guid.Parse("0b1e6c5a-4f1d-4c3e-9a52-6f1d2e3c4b5a"), B = Guid.Parse("7c2d4e6f-8a9b-4c0d-9e1f-a2b3c4d5e6f7");
-    private static readonly HardwareInterface Gpib = new(1, 0, "INSTR"), Socket = new(6, -1, "socket");
+    private static readonly HardwareInterface Gpib = new((int)HardwareInterfaceType.Gpib, 0, "INSTR"), Socket = new((int)HardwareInterfaceType.Tcp, -1, "socket");
     private readonly string? _previousTable;
     private readonly string _dir = Directory.CreateTempSubdirectory("visacm").FullName;
     private readonly string _table;
@@ -274,7 +274,7 @@ public sealed class ConflictManagerTests : IDisposable
         Action call = fault switch
         {
             "handler type the table does not know" => () => m.CreateHandler(Gpib, a, (HandlerType)7),
-            "empty resource class" => () => m.CreateHandler(new HardwareInterface(1, 0, ""), a, HandlerType.NotChosen),
+            "empty resource class" => () => m.CreateHandler(new HardwareInterface((int)HardwareInterfaceType.Gpib, 0, ""), a, HandlerType.NotChosen),
             "null comments" => () => m.CreateHandler(Gpib, a, HandlerType.NotChosen, null!),
             "table file that cannot be read" => () => { File.WriteAllText(_table, "not a conflict table\n"); m.ReloadFile(); },
             _ => () => m.FlushConflictFile(FlushBehavior.OverwriteAlways),

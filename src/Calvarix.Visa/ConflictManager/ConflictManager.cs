@@ -103,8 +103,6 @@ namespace Calvarix.Visa.ConflictManager
             {
                 CheckDisposedAndThrow();
                 string filename = null; // Length of string is unknown.
-                // The API fills the path; the existing comment marks that its length is not fixed
-                // in advance.
                 CheckErrorAndThrow(_api.GetConflictTableFilename(ref filename));
                 return filename;
             }
@@ -204,7 +202,7 @@ namespace Calvarix.Visa.ConflictManager
             // narrowed to ushort in an unchecked cast, so a Number of -1 arrives as 65535. The
             // GUID is sent in Guid's default hyphenated text form.
             CheckErrorAndThrow(_api.CreateHandler2((short)visa.ApiType, (ushort)intf.Type, (ushort)intf.Number,
-                intf.ResourceClass.ToString(), visa.HandlerId.ToString(), (short)type, comments));
+                intf.ResourceClass, visa.HandlerId.ToString(), (short)type, comments));
         }
 
         /// <summary>Flushes your current resources to the conflict file.</summary>
@@ -293,7 +291,6 @@ namespace Calvarix.Visa.ConflictManager
                 return null;
             }
             CheckErrorAndThrow(result);
-            // Flags worry about by maintaining handler record integrity.
             List<VisaImplementation> visas = GetInstalledVisas(apiType);
             // The Guid constructor throws FormatException if the returned text is not a GUID.
             Guid searchGuid = new(guidString);
@@ -365,7 +362,6 @@ namespace Calvarix.Visa.ConflictManager
                     }
                     else
                     {
-                        // Flags worry about by maintaining handler record integrity.
                         invalidGuidList.Add(guidString);
                     }
                 }
@@ -463,7 +459,6 @@ namespace Calvarix.Visa.ConflictManager
             }
             CheckErrorAndThrow(result);
             Guid searchGuid = new(guidString);
-            // Flags worry about by maintaining handler record integrity.
             List<VisaImplementation> visas = GetInstalledVisas(apiType);
             // Uses the Guid equality operator, which gives the same result as the Equals calls in
             // the other lookups.

@@ -103,17 +103,17 @@ internal sealed class VisaAssemblyLocator
             // Every folder name at this level must parse as a Version, or Version.Parse throws and
             // construction fails. Example with this assembly at 2.3: folders 3.0, 2.2 and 2.1 are
             // tried in that order, 3.0 is skipped and 2.2 is used.
-            foreach ((Version asmFileVersion, string asmPath) in
+            foreach ((Version folderVersion, string versionFolderPath) in
                     Directory.GetDirectories(vendorIdDirPath)
                         .Select(versionFolder => (Version.Parse(Path.GetFileName(versionFolder)), versionFolder))
                         .OrderByDescending(x => x.Item1)) // try latest version folder first
             {
                 // If this is lower than what we can load without binding redirects, skip it.
-                if (!VersionIsCloseEnough(asmFileVersion))
+                if (!VersionIsCloseEnough(folderVersion))
                     continue;
 
                 // check if the directory contains any VISA library files
-                foreach (string visaLibraryDir in Directory.GetDirectories(asmPath))
+                foreach (string visaLibraryDir in Directory.GetDirectories(versionFolderPath))
                 {
                     string assemblyName = Path.GetFileName(visaLibraryDir);
                     var installation = new VisaInstallation(assemblyName, visaLibraryDir);

@@ -237,9 +237,6 @@ namespace Calvarix.Visa.ConflictManager.Internal
             {
                 return NativeMethods.VISACM_SetVisaPreferred2(apiType, guid_SRM);
             }
-
-            public NativeConflictManagerApi()
-            { }
         }
     }
 }
