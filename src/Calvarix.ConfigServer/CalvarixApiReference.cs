@@ -30,7 +30,7 @@ namespace Calvarix.ConfigServer
 
         public override string Type
         {
-            get { return "APIReference"; }
+            get { return DataComponentTypeNames.APIReference; }
         }
 
         protected override bool ReadElement(XmlReader reader, ConfigStore configStore)

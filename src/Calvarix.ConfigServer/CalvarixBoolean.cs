@@ -27,7 +27,7 @@ namespace Calvarix.ConfigServer
 
         public override string Type
         {
-            get { return "Boolean"; }
+            get { return DataComponentTypeNames.Boolean; }
         }
 
         protected override bool ReadElement(XmlReader reader, ConfigStore configStore)

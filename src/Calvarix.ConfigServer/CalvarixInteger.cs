@@ -23,7 +23,7 @@ namespace Calvarix.ConfigServer
 
         public override string Type
         {
-            get { return "Integer"; }
+            get { return DataComponentTypeNames.Integer; }
         }
 
         internal override string XmlElementName

@@ -23,7 +23,7 @@ namespace Calvarix.ConfigServer
 
         public override string Type
         {
-            get { return "Real"; }
+            get { return DataComponentTypeNames.Real; }
         }
 
         internal override string XmlElementName

@@ -26,7 +26,7 @@ namespace Calvarix.ConfigServer
 
         public override string Type
         {
-            get { return "String"; }
+            get { return DataComponentTypeNames.String; }
         }
 
         protected override bool ReadElement(XmlReader reader, ConfigStore configStore)

@@ -46,7 +46,7 @@ namespace Calvarix.ConfigServer
 
         public override string Type
         {
-            get { return "Structure"; }
+            get { return DataComponentTypeNames.Structure; }
         }
 
         protected override bool ReadElement(XmlReader reader, ConfigStore configStore)

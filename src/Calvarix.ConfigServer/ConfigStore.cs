@@ -216,8 +216,8 @@ namespace Calvarix.ConfigServer
                     SoftwareModules.Add(softwareModule);
                 }
             }
-            // DriverSession is matched first and continues, so a driver session lands only in
-            // DriverSessions and never also in Sessions; the case order must be kept.
+            // DriverSession is matched first, since it is also a Session; DriverSessions.Add
+            // mirrors it into Sessions.
             foreach (Entity child in children)
             {
                 switch (child)
@@ -427,8 +427,7 @@ namespace Calvarix.ConfigServer
         /// <seealso cref="ConfigStore.Load(ConfigStoreLocation)" />
         public void Save(ConfigStoreLocation location = ConfigStoreLocation.Master)
         {
-            string fileName = ResolveConfigStoreLocation(location);
-            Save(fileName);
+            Save(ResolveConfigStoreLocation(location));
         }
 
         /// <summary>
@@ -637,7 +636,6 @@ namespace Calvarix.ConfigServer
             {
                 PublishedApi targetPublishedApi = new PublishedApi(sourceApi.Name, sourceApi.Type, sourceApi.MajorVersion, sourceApi.MinorVersion);
                 targetStore.PublishedApis.Add(targetPublishedApi);
-                return;
             }
         }
 
@@ -661,8 +659,8 @@ namespace Calvarix.ConfigServer
                 SoftwareModule targetSoftwareModule;
                 switch (sourceSoftwareModule)
                 {
-                    case CalvarixNetSoftwareModule calvarix:
-                        targetSoftwareModule = new CalvarixNetSoftwareModule(calvarix.Name, calvarix.AssemblyQualifiedClassName, calvarix.Prefix);
+                    case CalvarixNetSoftwareModule net:
+                        targetSoftwareModule = new CalvarixNetSoftwareModule(net.Name, net.AssemblyQualifiedClassName, net.Prefix);
                         break;
                     case CalvarixComSoftwareModule com:
                         targetSoftwareModule = new CalvarixComSoftwareModule(com.Name, com.Prefix, com.ProgID, com.ModulePath32, com.ModulePath64);
@@ -676,8 +674,6 @@ namespace Calvarix.ConfigServer
 
                 targetSoftwareModule.Description = sourceSoftwareModule.Description;
 
-                // Assigns the same reference; whether SupportedInstrumentModels is copied depends
-                // on its setter.
                 targetSoftwareModule.SupportedInstrumentModels = sourceSoftwareModule.SupportedInstrumentModels;
 
                 foreach (var sourcePublishedApi in sourceSoftwareModule.PublishedAPIs)
@@ -777,8 +773,8 @@ namespace Calvarix.ConfigServer
                 targetDataComponent.SoftwareModuleKey = sourceDataComponent.SoftwareModuleKey;
                 targetDataComponent.ReadOnly = sourceDataComponent.ReadOnly;
                 // Set before the component is added, while it has no parent collection, so the
-                // hardware-asset rule in UsedInSession is not enforced at this point; it depends
-                // on what Add does.
+                // hardware-asset rule in UsedInSession is not enforced at this point;
+                // DataComponentCollection.OnInsert enforces it when the component is added.
                 targetDataComponent.UsedInSession = sourceDataComponent.UsedInSession;
 
                 // A session already holds a clone of its module's required component; the

@@ -100,8 +100,7 @@ namespace Calvarix.ConfigServer
 
         protected override bool ReadElement(XmlReader reader, ConfigStore configStore)
         {
-            string elementName = reader.Name;
-            switch (elementName)
+            switch (reader.Name)
             {
                 case "Description":
                     Description = reader.ReadElementContentAsString();

@@ -17,7 +17,7 @@ namespace Calvarix.ConfigServer
         }
         
         /// <summary>
-        /// Starts empty rather than null so WriteElementString always has a value to write.
+        /// Starts empty rather than null, so the getter never returns null.
         /// </summary>
         public string DriverSetup { get; set; } = string.Empty;
         public bool Cache { get; set; }
@@ -42,8 +42,8 @@ namespace Calvarix.ConfigServer
         }
 
         /// <summary>
-        /// Base elements (Name) are written first; the element order here has no effect on reading,
-        /// since ReadElement dispatches by name.
+        /// Base elements are written first; the order must match the schema's DriverSession
+        /// sequence.
         /// </summary>
         protected override void WriteElement(XmlWriter writer)
         {

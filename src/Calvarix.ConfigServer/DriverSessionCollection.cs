@@ -82,9 +82,9 @@ namespace Calvarix.ConfigServer
         protected override void OnRemove(string key, DriverSession value)
         {
             // Make sure that its not referenced anywhere
-            foreach (LogicalName name in ConfigStore.LogicalNames)
+            foreach (LogicalName logicalName in ConfigStore.LogicalNames)
             {
-                if (name.Session == value)
+                if (logicalName.Session == value)
                 {
                     throw ErrorService.CannotDeleteReferencedEntity(value);
                 }

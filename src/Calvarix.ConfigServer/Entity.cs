@@ -207,7 +207,7 @@ namespace Calvarix.ConfigServer
         /// <param name="writer"></param>
         protected virtual void WriteElement(XmlWriter writer)
         {
-            writer.WriteElementString("Name", Name.ToString());
+            writer.WriteElementString("Name", Name);
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace Calvarix.ConfigServer
                         throw ErrorService.UnexpectedXmlElement(reader.Name);
                     }
                     // Entity.Deserialize returns Entity, so the result is cast back to TEntity
-                    entity = (TEntity)(Entity)entity.Deserialize(reader, configStore);
+                    entity = (TEntity)entity.Deserialize(reader, configStore);
                     // Add runs the OnInsert checks, so referenced entities must already exist in
                     // the store when the XML is read.
                     Add(entity);

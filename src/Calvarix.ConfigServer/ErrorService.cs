@@ -126,7 +126,7 @@ namespace Calvarix.ConfigServer
         }
 
         /// <summary>
-        /// A property, not a method, so each read builds a fresh exception.
+        /// Builds a fresh exception on each read.
         /// </summary>
         internal static Exception CannotFindMasterStoreLocationInRegistry
         {

@@ -19,7 +19,7 @@ namespace Calvarix.ConfigServer
         /// <param name="max">The maximum value of the physical range.</param>
         /// <exception cref="ArgumentNullException"><paramref name="name"/> is null.</exception>
         /// <exception cref="ArgumentException"><paramref name="name"/> is empty.</exception>
-        /// <exception cref="ArgumentOutOfRangeException">
+        /// <exception cref="ArgumentException">
         /// <paramref name="min"/> is greater than <paramref name="max"/>. Or, <paramref name="min"/> or
         /// <paramref name="max"/> is negative.
         /// </exception>
@@ -46,7 +46,7 @@ namespace Calvarix.ConfigServer
         /// <summary>
         /// Gets or sets the minimum value of the range.
         /// </summary>
-        /// <exception cref="ArgumentOutOfRangeException">
+        /// <exception cref="ArgumentException">
         /// <see cref="Min"/> is greater than <see cref="Max"/>. Or, <see cref="Min"/> is negative.
         /// </exception>
         public int Min
@@ -68,7 +68,7 @@ namespace Calvarix.ConfigServer
         /// <summary>
         /// Gets or sets the maximum value of the range.
         /// </summary>
-        /// <exception cref="ArgumentOutOfRangeException">
+        /// <exception cref="ArgumentException">
         /// <see cref="Min"/> is greater than <see cref="Max"/>. Or, <see cref="Max"/> is negative.
         /// </exception>
         public int Max

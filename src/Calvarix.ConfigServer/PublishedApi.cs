@@ -140,63 +140,63 @@ namespace Calvarix.ConfigServer
         {
             // These names must match the enum member names, because the enum constructor uses
             // name.ToString() for the stored name.
-            if (name == "CalvarixDriver")
+            if (name == CalvarixPublishedApiNames.CalvarixDriver)
             {
                 return CalvarixPublishedApiName.CalvarixDriver;
             }
-            else if (name == "CalvarixDmm")
+            else if (name == CalvarixPublishedApiNames.CalvarixDmm)
             {
                 return CalvarixPublishedApiName.CalvarixDmm;
             }
-            else if (name == "CalvarixScope")
+            else if (name == CalvarixPublishedApiNames.CalvarixScope)
             {
                 return CalvarixPublishedApiName.CalvarixScope;
             }
-            else if (name == "CalvarixFgen")
+            else if (name == CalvarixPublishedApiNames.CalvarixFgen)
             {
                 return CalvarixPublishedApiName.CalvarixFgen;
             }
-            else if (name == "CalvarixDCPwr")
+            else if (name == CalvarixPublishedApiNames.CalvarixDCPwr)
             {
                 return CalvarixPublishedApiName.CalvarixDCPwr;
             }
-            else if (name == "CalvarixACPwr")
+            else if (name == CalvarixPublishedApiNames.CalvarixACPwr)
             {
                 return CalvarixPublishedApiName.CalvarixACPwr;
             }
-            else if (name == "CalvarixSwtch")
+            else if (name == CalvarixPublishedApiNames.CalvarixSwtch)
             {
                 return CalvarixPublishedApiName.CalvarixSwtch;
             }
-            else if (name == "CalvarixPwrMeter")
+            else if (name == CalvarixPublishedApiNames.CalvarixPwrMeter)
             {
                 return CalvarixPublishedApiName.CalvarixPwrMeter;
             }
-            else if (name == "CalvarixSpecAn")
+            else if (name == CalvarixPublishedApiNames.CalvarixSpecAn)
             {
                 return CalvarixPublishedApiName.CalvarixSpecAn;
             }
-            else if (name == "CalvarixRFSigGen")
+            else if (name == CalvarixPublishedApiNames.CalvarixRFSigGen)
             {
                 return CalvarixPublishedApiName.CalvarixRFSigGen;
             }
-            else if (name == "CalvarixCounter")
+            else if (name == CalvarixPublishedApiNames.CalvarixCounter)
             {
                 return CalvarixPublishedApiName.CalvarixCounter;
             }
-            else if (name == "CalvarixDownConverter")
+            else if (name == CalvarixPublishedApiNames.CalvarixDownConverter)
             {
                 return CalvarixPublishedApiName.CalvarixDownConverter;
             }
-            else if (name == "CalvarixUpconverter")
+            else if (name == CalvarixPublishedApiNames.CalvarixUpconverter)
             {
                 return CalvarixPublishedApiName.CalvarixUpconverter;
             }
-            else if (name == "CalvarixDigitizer")
+            else if (name == CalvarixPublishedApiNames.CalvarixDigitizer)
             {
                 return CalvarixPublishedApiName.CalvarixDigitizer;
             }
-            else if (name == "CalvarixLxiSync")
+            else if (name == CalvarixPublishedApiNames.CalvarixLxiSync)
             {
                 return CalvarixPublishedApiName.CalvarixLxiSync;
             }

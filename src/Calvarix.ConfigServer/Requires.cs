@@ -13,12 +13,10 @@ namespace Calvarix.ConfigServer
         /// <typeparam name="T">The reference type of the parameter to validate.</typeparam>
         /// <param name="value">The argument.</param>
         /// <param name="parameterName">The name of the parameter.</param>
-        /// <exception cref="ArgumentException"><paramref name="value"/> is null.</exception>
+        /// <exception cref="ArgumentNullException"><paramref name="value"/> is null.</exception>
         internal static void NotNull<T>(T value, string parameterName)
             where T : class
         {
-            // The check uses ArgumentNullException even though the summary names
-            // ArgumentException. The former derives from the latter, so either catch works.
             if (value == null)
             {
                 throw new ArgumentNullException(parameterName);

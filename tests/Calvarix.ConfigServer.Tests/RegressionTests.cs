@@ -4,11 +4,11 @@ using Xunit;
 namespace Calvarix.ConfigServer.Tests
 {
     /// <summary>
-    /// Each test reproduces one slip named in the issue (the LxiSync name is covered by
+    /// Each test pins a behaviour that once went wrong (the LxiSync name is covered by
     /// ConfigStoreTests.ParsesAndFormatsPublishedApiNamesAndTypes).
     /// </summary>
     [Collection(nameof(Machine))]
-    public class SlipTests
+    public class RegressionTests
     {
         private static ConfigStore Install(params Entity[] sourceChildren)
         {
