@@ -1,4 +1,4 @@
-using static Calvarix.Driver.Tests.WaveformJobTests;
+using static Calvarix.Driver.Tests.WaveformTests;
 
 // The analyzer does not see that T is inferred from the typed arrays the theories pass.
 #pragma warning disable xUnit1010
@@ -6,7 +6,7 @@ using static Calvarix.Driver.Tests.WaveformJobTests;
 namespace Calvarix.Driver.Tests
 {
     /// <summary>
-    /// The rules and error paths the jobs of Waveform&lt;T&gt; rest on.
+    /// The rules and error paths that the tasks of Waveform&lt;T&gt; rest on.
     /// </summary>
     public class WaveformRuleTests
     {

@@ -1,9 +1,9 @@
 namespace Calvarix.Driver.Tests
 {
     /// <summary>
-    /// One test per job of Waveform&lt;T&gt;, plus the ScaleData slip.
+    /// One test per task Waveform&lt;T&gt; does, plus a ScaleData regression.
     /// </summary>
-    public class WaveformJobTests
+    public class WaveformTests
     {
         internal static PrecisionTimeSpan S(double seconds) => new PrecisionTimeSpan(seconds);
         internal static readonly PrecisionDateTime Trig = new PrecisionDateTime(new DateTime(2026, 12, 18, 10, 0, 0));
